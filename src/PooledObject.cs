@@ -1,0 +1,10 @@
+/*
+ * Holds a reference to the SimpleObjectPool that owns this object.
+ */
+using UnityEngine;
+using UnityEngine.Analytics;
+
+public class PooledObject : MonoBehaviour
+{
+    public SimpleObjectPool pool;
+}

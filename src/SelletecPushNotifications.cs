@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class SelletecPushNotifications
+{
+    private void Awake()
+    {
+        Debug.Log("Test");
+    }
+}
