@@ -79,8 +79,7 @@ public class AdsConfig : ScriptableObject
 
         MidavikAdConfig adConfig = noExceptionAds[adCount];
         Transform adInstantiate = Instantiate(adConfig.MidavikAdPrefab.transform);
-        MidavikAd ad = adInstantiate.GetComponent<MidavikAd>();
-        return ad;
+        return adInstantiate.GetComponent<MidavikAd>();
     }
 
     internal MidavikAd GetNoConnectionAd()

@@ -1,6 +1,4 @@
-using Assets.Content.Data;
 using Assets.Content.States.GameState;
-using Assets.Content.Variables;
 using I2.Loc;
 using System;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Assets.PixelFade.Scripts;
 using Cinemachine;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Constants;
-using Data;
 using I2.Loc;
-using Calvirel.Popups;
-using Loader;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -18,7 +18,7 @@ public class EnvironmentToggler: MonoBehaviour
 
     private void HandleSetState(ApplicationState pNewState)
     {
-        if (pNewState == ApplicationState.Game)
+        if (pNewState == ApplicationState.Gameplay)
         {
             _menuEnvironment.SetActive(false);
             _gameEnvironment.SetActive(true);

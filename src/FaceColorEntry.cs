@@ -57,6 +57,6 @@ public class FaceColorEntry : MonoBehaviour
 
     internal void Clear()
     {
-        LeanTween.cancelAll(gameObject);
+        LeanTween.cancel(gameObject);
     }
 }

@@ -1,6 +1,3 @@
-using Assets.Content.Data;
-using Assets.Content.Variables;
-using MyBox;
 using System.Collections.Generic;
 using UnityEngine;
 

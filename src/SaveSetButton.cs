@@ -25,7 +25,7 @@ public class SaveSetButton : MonoBehaviour
 
     private void HandleClick()
     {
-        if (!_gameData.SetData.IsActiveCharacterSaved())
+        if (_gameData.SetData.IsActiveCharacterSaved())
         {
             return;
         }
@@ -42,7 +42,7 @@ public class SaveSetButton : MonoBehaviour
     public void UpdateButton()
     {
         Color originalColor = _background.color;
-        if (_gameData.SetData.IsActiveCharacterSaved())
+        if (!_gameData.SetData.IsActiveCharacterSaved())
         {
             originalColor.a = 1;
         }

@@ -1,5 +1,3 @@
-using Assets.Content.Variables;
-using Assets.Content.Data;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,5 +1,3 @@
-using Assets.Content.Data;
-using Assets.Content.Variables;
 using Cinemachine;
 using DarkTonic.MasterAudio;
 using UnityEngine;

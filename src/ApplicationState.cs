@@ -1,0 +1,4 @@
+public enum ApplicationState
+{
+    Splash, Gameplay, Loot, Customize, GiftLoot
+}

@@ -1,0 +1,4 @@
+public enum BlockType
+{
+    Solid, ActivateFromSide, DeathFromAllSides, Hole, Gate
+}

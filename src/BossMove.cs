@@ -1,0 +1,4 @@
+public enum BossMove
+{
+    BaseLine, RandomAtBaseLine, Selletec, Bluff, RandomAtGamoverLine
+}

@@ -1,0 +1,4 @@
+public enum CollisionDirection
+{
+    None, Front, Left, Right
+}

@@ -1,0 +1,4 @@
+public enum CollisionType
+{
+    None, Side, PassThrough, DeathFront, DeathSide, DeathSqueeze
+}

@@ -1,0 +1,4 @@
+public enum CustomizationType
+{
+    Helmet, HelmetAttachment, Eyes, Nose, Mouth
+}

@@ -1,0 +1,4 @@
+public enum FaceSubCategory
+{
+    Skin, Eyes, Nose, Mouth
+}

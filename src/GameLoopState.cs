@@ -1,0 +1,4 @@
+public enum GameLoopState
+{
+    NotGameLoop, PreLevel, Intro, IntroTutorial, Gameplay, Paused, Outro, OutroTutorial, GameOver
+}

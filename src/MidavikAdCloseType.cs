@@ -1,0 +1,4 @@
+public enum MidavikAdCloseType
+{
+    Close, OpenPremium, OpenPushNotifications, RateApp
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public interface MovableObject
+{
+    Transform GetTransform();
+    float GetVisibleDistance();
+    void HandleOutOfView();
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class Objective
+{
+    public BlockObjectiveType BlockObjectiveType;
+    public int Amount;
+}

@@ -1,0 +1,4 @@
+public enum Packages
+{
+    Premium, DisableAds, UnlockSave
+}

@@ -1,0 +1,4 @@
+public enum PaymentModel
+{
+    Free, Ads, Premium, FreeInsale
+}

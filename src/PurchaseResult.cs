@@ -1,0 +1,4 @@
+public enum PurchaseResult
+{
+    None, Purchased, Failed, Complete
+}
