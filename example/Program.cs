@@ -1,0 +1,80 @@
+// The start: builds what Unity's scenes would hold (Scenes.cs) and runs frames, taking the player's
+// input from standard input, one command a line, until the input ends or the game quits.
+using System;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static class Program
+{
+    public static void Main()
+    {
+        Scenes.Boot();
+        FindObjectOfType<ApplicationStateManager>().OnSetState += pState => Console.WriteLine("State: " + pState);
+        EngineLoop.Step();
+        string line;
+        while (!Application.IsQuitting && (line = Console.ReadLine()) != null)
+        {
+            Run(line.Trim());
+        }
+    }
+
+    private static T FindObjectOfType<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
+
+    public static void Run(string pCommand)
+    {
+        string[] parts = pCommand.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+        if (parts.Length == 0) return;
+        string arg = parts.Length > 1 ? parts[1].Trim() : "";
+        switch (parts[0])
+        {
+            case "wait": EngineLoop.Run(float.Parse(arg, CultureInfo.InvariantCulture)); return;
+            case "click": Click(arg); break;
+            case "tap": Tap(arg); break;
+            case "key": Input.PressKey(Enum.Parse<KeyCode>(arg, true)); break;
+            case "background": EngineLoop.SendApplicationPause(true); break;
+            case "foreground": EngineLoop.SendApplicationPause(false); break;
+            case "show": Console.Write(Show()); return;
+            default: Console.WriteLine("Unknown command: " + pCommand); return;
+        }
+        EngineLoop.Step();
+    }
+
+    private static string PathOf(Transform pTransform) => pTransform.parent == null ? pTransform.name : PathOf(pTransform.parent) + "/" + pTransform.name;
+
+    private static GameObject Find(string pName) => UnityEngine.Object.FindObjectsOfType<Transform>()
+        .Where(t => t.name == pName || PathOf(t).EndsWith("/" + pName)).Select(t => t.gameObject).FirstOrDefault();
+
+    private static void Click(string pName)
+    {
+        Button button = UnityEngine.Object.FindObjectsOfType<Button>()
+            .FirstOrDefault(b => b.isActiveAndEnabled && (b.name == pName || PathOf(b.transform).EndsWith("/" + pName)));
+        if (button == null) Console.WriteLine("No active button " + pName);
+        else if (!button.interactable) Console.WriteLine("Button " + pName + " is not interactable");
+        else button.onClick.Invoke();
+    }
+
+    private static void Tap(string pName)
+    {
+        GameObject target = Find(pName);
+        if (target == null) { Console.WriteLine("No active object " + pName); return; }
+        IPointerDownHandler[] handlers = target.GetComponents<IPointerDownHandler>();
+        if (handlers.Length == 0) EngineLoop.SendMouseDown(target);
+        foreach (IPointerDownHandler handler in handlers) handler.OnPointerDown(new PointerEventData(null));
+    }
+
+    public static string Show()
+    {
+        var output = new System.Text.StringBuilder();
+        foreach (Transform canvas in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
+        {
+            string[] texts = canvas.GetComponentsInChildren<Text>().Where(t => !string.IsNullOrEmpty(t.text)).Select(t => t.name + "=\"" + t.text + "\"").ToArray();
+            string[] buttons = canvas.GetComponentsInChildren<Button>().Select(b => b.name).ToArray();
+            if (texts.Length == 0 && buttons.Length == 0) continue;
+            output.AppendLine("[" + canvas.name + "] texts: " + string.Join(", ", texts) + " | buttons: " + string.Join(", ", buttons));
+        }
+        return output.ToString();
+    }
+}

@@ -1,0 +1,35 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Starts the game the way the start program does, on a fresh PlayerPrefs file per test.
+public static class TestGame
+{
+    public static void Reset(string pRemoteSettingsJson = null)
+    {
+        EngineLoop.Reset();
+        Time.timeScale = 1;
+        PlayerPrefs.UseFile(Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid() + ".json"));
+        string remote = null;
+        if (pRemoteSettingsJson != null) File.WriteAllText(remote = Path.GetTempFileName(), pRemoteSettingsJson);
+        Environment.SetEnvironmentVariable("REMOTE_SETTINGS_FILE", remote);
+        RemoteSettings.Reload();
+    }
+
+    // Boots the app and runs pSeconds of frames; then drive it with Run("click startButton") etc.
+    public static ApplicationStateManager Start(float pSeconds = 3, string pRemoteSettingsJson = null)
+    {
+        Reset(pRemoteSettingsJson);
+        Scenes.Boot();
+        EngineLoop.Run(pSeconds);
+        return UnityEngine.Object.FindObjectOfType<ApplicationStateManager>();
+    }
+
+    public static void Run(params string[] pCommands)
+    {
+        foreach (string command in pCommands) Program.Run(command);
+    }
+}
