@@ -54,9 +54,10 @@ namespace UnityEngine
         public static string Root
         {
             get => _root ??= Environment.GetEnvironmentVariable("GAME_ASSETS_DIR") is string e && e.Length > 0 ? e
-                : Find(Directory.GetCurrentDirectory()) ?? Find(AppContext.BaseDirectory) ?? Path.Combine(Directory.GetCurrentDirectory(), "src", "Assets");
+                : Find(Directory.GetCurrentDirectory()) ?? Find(AppContext.BaseDirectory) ?? Find(Here()) ?? Path.Combine(Directory.GetCurrentDirectory(), "src", "Assets");
             set => _root = value;
         }
+        static string Here([System.Runtime.CompilerServices.CallerFilePath] string file = "") => Path.GetDirectoryName(file);
         static string Find(string dir)
         {
             for (var d = new DirectoryInfo(dir); d != null; d = d.Parent)

@@ -1,0 +1,79 @@
+using UnityEngine;
+using Xunit;
+
+public class GameDataTests
+{
+    private static GameData NewGameData()
+    {
+        TestGame.Reset();
+        return new GameData(DataAssets.Load<AllCustomizationItems>("AllCustomizationItems"));
+    }
+
+    private static CharacterCustomizationSet Set(int pHelmetId) => new CharacterCustomizationSet { HelmetId = pHelmetId, EyesId = 1 };
+
+    [Fact]
+    public void NewPlayerIsFreeWithSoundOnNoPackagesNoSetsAndKeepsPackagesOnce()
+    {
+        GameData data = NewGameData();
+        Assert.Equal(PaymentModel.Free, data.ApplicationData.GetPaymentModel());
+        Assert.True(data.ApplicationData.GetMusic() && data.ApplicationData.GetSfx());
+        Assert.Empty(data.ApplicationData.GetPurchasedPackages());
+        Assert.Null(data.SetData.GetActiveSet());
+
+        data.ApplicationData.SetPurchasedPackage(Packages.DisableAds);
+        data.ApplicationData.SetPurchasedPackage(Packages.DisableAds);
+        data.ApplicationData.SetPaymentModel(PaymentModel.Ads);
+        GameData reloaded = new GameData(DataAssets.Load<AllCustomizationItems>("AllCustomizationItems"));
+        Assert.Equal(new[] { Packages.DisableAds }, reloaded.ApplicationData.GetPurchasedPackages());
+        Assert.Equal(PaymentModel.Ads, reloaded.ApplicationData.GetPaymentModel());
+    }
+
+    [Fact]
+    public void UnpaidPlayerKeepsOneSetAndUnlockSaveKeepsMore()
+    {
+        GameData data = NewGameData();
+        Assert.True(data.SetData.StoreSet(Set(1)));
+        Assert.False(data.SetData.StoreSet(Set(1)));
+        Assert.True(data.SetData.StoreSet(Set(2)));
+        Assert.Equal(2, Assert.Single(data.SetData.GetSets()).HelmetId);
+
+        data.ApplicationData.SetPurchasedPackage(Packages.UnlockSave);
+        data.SetData.StoreSet(Set(3));
+        Assert.Equal(new[] { 2, 3 }, data.SetData.GetSets().ConvertAll(s => s.HelmetId));
+        data.SetData.RemoveSet(Set(2));
+        Assert.Equal(3, Assert.Single(data.SetData.GetSets()).HelmetId);
+    }
+
+    [Fact]
+    public void StoredAndActiveSetsAreCopiesAndColoursAreKeptPerType()
+    {
+        GameData data = NewGameData();
+        CharacterCustomizationSet set = Set(1);
+        data.SetData.StoreSet(set);
+        set.HelmetId = 9;
+        Assert.Equal(1, data.SetData.GetSets()[0].HelmetId);
+
+        data.SetData.SetActiveSet(0);
+        Assert.True(data.SetData.IsActiveCharacterSaved());
+        data.SetData.SetColorIndexOnType(2, CustomizationType.Helmet);
+        data.SetData.SetColorIndexOnType(3, CustomizationType.Mouth);
+        Assert.Equal(2, data.SetData.GetActiveColorIndexForItemType(CustomizationType.Helmet));
+        Assert.Equal(3, data.SetData.GetActiveColorIndexForItemType(CustomizationType.Mouth));
+        Assert.Equal(0, data.SetData.GetActiveColorIndexForItemType(CustomizationType.Eyes));
+        Assert.False(data.SetData.IsActiveCharacterSaved());
+        Assert.Equal(0, data.SetData.GetSets()[0].HelmetColorIndex);
+        Assert.False(data.SetData.IsActiveSet(null));
+    }
+
+    [Fact]
+    public void SeenMessagesAndAdsAreCounted()
+    {
+        GameData data = NewGameData();
+        data.ApplicationData.StoreServerMessageID(7);
+        Assert.True(data.ApplicationData.HasSeenMessage(7));
+        Assert.False(data.ApplicationData.HasSeenMessage(8));
+        data.ApplicationData.IncrementSeenAds();
+        data.ApplicationData.IncrementSeenAds();
+        Assert.Equal(2, data.ApplicationData.GetNumberOfSeenAds());
+    }
+}
