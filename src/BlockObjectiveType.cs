@@ -1,4 +1,4 @@
 public enum BlockObjectiveType
 {
-    None, Coin
+    None, Coin, Crate, Ice, Gem
 }

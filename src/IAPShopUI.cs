@@ -66,8 +66,8 @@ public class IAPShopUI : CanvasUI {
 
     public override void Show() {
         ApplicationEvents.instance.OnEscapePressed += HandleEscapePressed;
-        UpdateButtonStates();
         base.Show();
+        UpdateButtonStates();
         _panelTweener.TweenIn();
         _backgroundTweener.TweenIn();
     }

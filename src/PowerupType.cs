@@ -1,4 +1,4 @@
 public enum PowerupType
 {
-    EMPTY
+    EMPTY, Big, Shield
 }

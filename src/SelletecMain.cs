@@ -1,8 +1,8 @@
 /*
  * Root component of the player character. Init wires the parts in dependency order: effects first,
  * then the powerup, which takes the modifiers. Size takes the powerup and modifiers, movement
- * takes size, and sounds come last. A loop-state subscription reapplies the active set when
- * PreLevel ends and clears the bear pick-up at Intro.
+ * takes size, and sounds come last. A loop-state subscription reapplies the active set and clears
+ * the bear pick-up at Intro.
  */
 using UnityEngine;
 
@@ -95,13 +95,9 @@ public class SelletecMain : MonoBehaviour
 
     void HandleChangedState(GameLoopState pPrevState, GameLoopState pNewState)
     {
-        if(pPrevState == GameLoopState.PreLevel)
-        {
-            // Leaving PreLevel applies whichever set is active at that moment.
-            _selletecVisual.Set(_gameData.SetData.GetActiveSet());
-        }
         if(pNewState == GameLoopState.Intro)
         {
+            _selletecVisual.Set(_gameData.SetData.GetActiveSet());
             _isPickedUpByBear = false;
         }
     }

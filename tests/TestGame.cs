@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -17,12 +18,20 @@ public static class TestGame
         if (pRemoteSettingsJson != null) File.WriteAllText(remote = Path.GetTempFileName(), pRemoteSettingsJson);
         Environment.SetEnvironmentVariable("REMOTE_SETTINGS_FILE", remote);
         RemoteSettings.Reload();
+        // The store connection is static in SelletecIAP: a new app in the same process connects afresh.
+        typeof(SelletecIAP).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
     }
 
     // Boots the app and runs pSeconds of frames; then drive it with Run("click startButton") etc.
     public static ApplicationStateManager Start(float pSeconds = 3, string pRemoteSettingsJson = null)
     {
         Reset(pRemoteSettingsJson);
+        return Boot(pSeconds);
+    }
+
+    // Boots on the PlayerPrefs as they are (a second run, or a player set up after Reset).
+    public static ApplicationStateManager Boot(float pSeconds = 3)
+    {
         Scenes.Boot();
         EngineLoop.Run(pSeconds);
         return UnityEngine.Object.FindObjectOfType<ApplicationStateManager>();

@@ -51,6 +51,8 @@ namespace UnityEngine.UI
             get => _isOn;
             set { if (_isOn == value) return; _isOn = value; onValueChanged.Invoke(value); }
         }
+        // A touch (the start's `tap`) is a whole click: it flips the toggle.
+        public override void OnPointerDown(PointerEventData eventData) { base.OnPointerDown(eventData); if (isActiveAndEnabled && interactable) isOn = !isOn; }
     }
 
     public class InputField : Selectable
