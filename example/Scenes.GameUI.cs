@@ -15,13 +15,13 @@ public static partial class Scenes
     {
         Blocks blocks = Asset<Blocks>("Blocks");
 
-        PauseUI pause = Canvas<PauseUI>(pRoot, out Transform container);
+        PauseUI pause = UICanvas<PauseUI>(pRoot, out Transform container);
         Transform notPaused = Add<RectTransform>(container, "notPausedContainer");
         MenuTweener pausedMenu = Add<MenuTweener>(container, "pausedMenu");
-        FillIn(Set(pause, "_notPausedContainer", notPaused, "_pauseButton", Add<Button>(notPaused, "pauseButton"), "_pausedMenuTweener", pausedMenu,
+        FillUnder(Set(pause, "_notPausedContainer", notPaused, "_pauseButton", Add<Button>(notPaused, "pauseButton"), "_pausedMenuTweener", pausedMenu,
             "_resumeButton", Add<Button>(pausedMenu.transform, "resumeButton"), "_optionsButton", Add<Button>(pausedMenu.transform, "optionsButton")), container);
 
-        GameInputUI input = Canvas<GameInputUI>(pRoot, out container);
+        GameInputUI input = UICanvas<GameInputUI>(pRoot, out container);
         BetterButton speedButton = Add<BetterButton>(container, "speedButton");
         PowerupButton powerupButton = Add<PowerupButton>(container, "powerupButton");
         Set(powerupButton, "_button", powerupButton.GetComponent<BetterButton>(), "_lockedColor", new Color(0.5f, 0.5f, 0.5f, 1f), "_scaleUpEaseType", LeanTweenType.easeOutBack);
@@ -29,30 +29,31 @@ public static partial class Scenes
             "_tutPointer", Set(Add<TutorialPointer>(container, "tutorialPointer"), "_offset", 50f, "_speed", 0.6f),
             "_speedButtonBounce", Set(speedButton.gameObject.AddComponent<SpeedButtonBounce>(), "button", speedButton.gameObject, "_bounceScale", Vector3.one * 1.2f));
 
-        GameMessagesUI messages = Canvas<GameMessagesUI>(pRoot, out container);
+        GameMessagesUI messages = UICanvas<GameMessagesUI>(pRoot, out container);
         MenuTweener popup = Add<MenuTweener>(container, "popupTweener");
-        ObjectivesAnimator objectivesAnimator = Set(Add<ObjectivesAnimator>(container, "objectivesAnimator"), "_pool", Pool(container, "GameOverObjective"), "_blocks", blocks);
+        ObjectivesAnimator objectivesAnimator = Set(Add<ObjectivesAnimator>(container, "objectivesAnimator"), "_pool", AssetPool(container, "GameOverObjective"), "_blocks", blocks);
         Set(messages, "_popupTweener", popup, "_popupText", Add<Text>(popup.transform, "popupText"), "_endlessPopupPrefab", Asset<EndlessModePopup>("EndlessModePopup"),
             "_letterBoxTweeners", new[] { Add<MenuTweener>(container, "letterBoxTop"), Add<MenuTweener>(container, "letterBoxBottom") });
 
-        GameDataUI data = Canvas<GameDataUI>(pRoot, out container);
-        FillIn(Set(data, "_pool", Pool(container, "ObjectiveEntryUI"), "_blocks", blocks, "_objectivesAnimator", objectivesAnimator, "_coinAnimationDuration", 1f), container);
+        GameDataUI data = UICanvas<GameDataUI>(pRoot, out container);
+        FillUnder(Set(data, "_pool", AssetPool(container, "ObjectiveEntryUI"), "_blocks", blocks, "_objectivesAnimator", objectivesAnimator, "_coinAnimationDuration", 1f), container);
 
-        BossUI boss = Canvas<BossUI>(pRoot, out container);
+        BossUI boss = UICanvas<BossUI>(pRoot, out container);
         Transform award = Add<RectTransform>(container, "awardItemContainer");
-        FillIn(Set(boss, "_vignetteImage", Add<Image>(container, "vignetteImage"), "_awardItemContainer", award.gameObject), award);
+        Add<Text>(award, "awardText").text = "New helmet unlocked!";
+        FillUnder(Set(boss, "_vignetteImage", Add<Image>(container, "vignetteImage"), "_awardItemContainer", award.gameObject), award);
 
-        TutorialPopupUI tutorialPopup = Canvas<TutorialPopupUI>(pRoot, out container);
+        TutorialPopupUI tutorialPopup = UICanvas<TutorialPopupUI>(pRoot, out container);
         MenuTweener tutorialTweener = Add<MenuTweener>(container, "tutPopUITweener");
-        FillIn(Set(tutorialPopup, "_tutPopUITweener", tutorialTweener), tutorialTweener.transform);
+        FillUnder(Set(tutorialPopup, "_tutPopUITweener", tutorialTweener), tutorialTweener.transform);
 
-        IntroTutorialUI introTutorial = Canvas<IntroTutorialUI>(pRoot, out container);
+        IntroTutorialUI introTutorial = UICanvas<IntroTutorialUI>(pRoot, out container);
         Set(introTutorial, "_animatedHandButton", Add<BetterButton>(container, "animatedHandButton"));
     }
 
     private static void BuildGameOverUI(Transform pRoot)
     {
-        GameOverUI gameOver = Canvas<GameOverUI>(pRoot, out Transform container);
+        GameOverUI gameOver = UICanvas<GameOverUI>(pRoot, out Transform container);
         MenuTweener premium = Add<MenuTweener>(container, "premiumTweener");
         MenuTweener buttons = Add<MenuTweener>(container, "buttonPanel");
         Button restartCurrent = Add<Button>(buttons.transform, "restartCurrentLvlButton");
@@ -67,13 +68,13 @@ public static partial class Scenes
         scroll.content = Add<RectTransform>(scroll.transform, "content");
         Set(guide, "_scrollRect", scroll, "_entryPrefab", Asset<LevelGuideEntry>("LevelGuideEntry"));
 
-        FillIn(Set(gameOver, "_levelConfig", Asset<LevelConfigScriptableObject>("LevelConfig"), "_premiumTweener", premium, "_premiumButton", Add<Button>(premium.transform, "premiumButton"),
+        FillUnder(Set(gameOver, "_levelConfig", Asset<LevelConfigScriptableObject>("LevelConfig"), "_premiumTweener", premium, "_premiumButton", Add<Button>(premium.transform, "premiumButton"),
             "_buttonPanelMenuTweener", buttons, "_restartCurrentLvlButton", restartCurrent, "_currentLevelText", Add<Text>(restartCurrent.transform, "currentLevelText"),
             "_goldbarPanel", goldbar, "_levelGuideUI", guide), buttons.transform);
     }
 
     // A canvas with its container: widgets go under the container so that Hide hides them.
-    private static T Canvas<T>(Transform pRoot, out Transform pContainer) where T : CanvasUI
+    private static T UICanvas<T>(Transform pRoot, out Transform pContainer) where T : CanvasUI
     {
         T canvas = Add<T>(pRoot);
         pContainer = Add<RectTransform>(canvas.transform, "container");
@@ -81,7 +82,7 @@ public static partial class Scenes
     }
 
     // Fills pTarget's empty widget fields with children of pParent (the auto-fill would put them beside the container).
-    private static T FillIn<T>(T pTarget, Transform pParent) where T : Component
+    private static T FillUnder<T>(T pTarget, Transform pParent) where T : Component
     {
         foreach (FieldInfo field in SerializedFields(pTarget.GetType()))
             if (field.DeclaringType != typeof(CanvasUI) && field.GetValue(pTarget) == null && IsWidget(field.FieldType))
@@ -89,5 +90,5 @@ public static partial class Scenes
         return pTarget;
     }
 
-    private static SimpleObjectPool Pool(Transform pParent, string pPrefab) => Set(Add<SimpleObjectPool>(pParent, pPrefab + "Pool"), "prefab", Asset<GameObject>(pPrefab));
+    private static SimpleObjectPool AssetPool(Transform pParent, string pPrefab) => Set(Add<SimpleObjectPool>(pParent, pPrefab + "Pool"), "prefab", Asset<GameObject>(pPrefab));
 }

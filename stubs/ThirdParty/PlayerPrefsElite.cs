@@ -15,7 +15,7 @@ public static class PlayerPrefsElite
 
     public static string[] GetStringArray(string key) { return GetArray<string>(key); }
 
-    public static void SetStringArray(string key, string[] value) { PlayerPrefs.SetString(key, JsonSerializer.Serialize(value ?? new string[0])); }
+    public static void SetStringArray(string key, string[] value) { PlayerPrefs.SetString(key, JsonSerializer.Serialize(value ?? new string[0], new JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping })); }
 
     public static int[] GetIntArray(string key) { return GetArray<int>(key); }
 

@@ -90,7 +90,7 @@ namespace UnityEngine
             string dir = Path.GetDirectoryName(Path.GetFullPath(_path));
             Directory.CreateDirectory(dir);
             var root = new JsonObject { ["ints"] = _ints.DeepClone(), ["floats"] = _floats.DeepClone(), ["strings"] = _strings.DeepClone() };
-            File.WriteAllText(_path, root.ToJsonString(new JsonSerializerOptions { WriteIndented = true }));
+            File.WriteAllText(_path, root.ToJsonString(new JsonSerializerOptions { WriteIndented = true, Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping }));
         }
         static void Set(JsonObject table, string key, JsonNode value)
         {
