@@ -47,10 +47,14 @@ public static class Program
     private static GameObject Find(string pName) => UnityEngine.Object.FindObjectsOfType<Transform>()
         .Where(t => t.name == pName || PathOf(t).EndsWith("/" + pName)).Select(t => t.gameObject).FirstOrDefault();
 
+    // "click NAME N" clicks the N-th of several active buttons that match (pooled entries share a name).
     private static void Click(string pName)
     {
+        string[] parts = pName.Split(' ');
+        int index = parts.Length > 1 && int.TryParse(parts[^1], out int n) ? n - 1 : 0;
+        if (index > 0 || parts.Length > 1 && parts[^1] == "1") pName = string.Join(" ", parts[..^1]);
         Button button = UnityEngine.Object.FindObjectsOfType<Button>()
-            .FirstOrDefault(b => b.isActiveAndEnabled && (b.name == pName || PathOf(b.transform).EndsWith("/" + pName)));
+            .Where(b => b.isActiveAndEnabled && (b.name == pName || PathOf(b.transform).EndsWith("/" + pName))).Skip(index).FirstOrDefault();
         if (button == null) Console.WriteLine("No active button " + pName);
         else if (!button.interactable) Console.WriteLine("Button " + pName + " is not interactable");
         else button.onClick.Invoke();
@@ -71,7 +75,7 @@ public static class Program
         foreach (Transform canvas in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
         {
             string[] texts = canvas.GetComponentsInChildren<Text>().Where(t => !string.IsNullOrEmpty(t.text)).Select(t => t.name + "=\"" + t.text + "\"").ToArray();
-            string[] buttons = canvas.GetComponentsInChildren<Button>().Select(b => b.name).ToArray();
+            string[] buttons = canvas.GetComponentsInChildren<Button>().Select(b => b.transform.parent != null && b.transform.parent.name.EndsWith("(Clone)") ? b.transform.parent.name + "/" + b.name : b.name).ToArray();
             if (texts.Length == 0 && buttons.Length == 0) continue;
             output.AppendLine("[" + canvas.name + "] texts: " + string.Join(", ", texts) + " | buttons: " + string.Join(", ", buttons));
         }

@@ -95,12 +95,21 @@ public class GameplayTests
     [Fact]
     public void FinishingTheLastLevelShowsTheEndlessPopupThenEndlessRows()
     {
-        StartAtLevel(2);
-        TestGame.Run("wait 14");
-        Assert.Equal(3, PlayerPrefs.GetInt("max_level"));
+        StartAtLevel(3);
+        BeatTheBoss();
+        Assert.Equal(4, PlayerPrefs.GetInt("max_level"));
         Assert.Equal(0f, Time.timeScale);
         TestGame.Run("key Escape", "wait 1");
         Assert.Equal(1f, Time.timeScale);
+    }
+
+    // The last level is the boss level (J10): side hits as soon as the gate starts the boss, then the slow motion and the next gate.
+    internal static void BeatTheBoss()
+    {
+        BossManager bosses = Find<BossManager>();
+        for (int i = 0; i < 300 && (bosses.CurrentBoss == null || !bosses.CurrentBoss.gameObject.activeSelf); i++) TestGame.Run("wait 0.1");
+        while (bosses.CurrentBoss != null) bosses.CurrentBoss.HandleCollision(CollisionType.Side);
+        TestGame.Run("wait 10");
     }
 
     // A block of pLetter put into the stream beside the running character: pAhead along its heading, pFront towards the rows.
@@ -179,7 +188,7 @@ public class GameplayTests
     [InlineData(false, 1, false, false, -2)]
     [InlineData(true, 1, false, false, 1)]
     [InlineData(true, 2, true, false, 1)]
-    [InlineData(true, 3, false, false, -1)]
+    [InlineData(true, 4, false, false, -1)]
     [InlineData(true, 0, false, true, 2)]
     public void TheSessionStartsAtTheTutorialTheSavedLevelLevelOneEndlessOrTheFreeCapOffline(bool pTutorialDone, int pMaxLevel, bool pFromBeginning, bool pOfflineAds, int pLevel)
     {

@@ -19,6 +19,6 @@ public class LevelDataReaderTests
         Assert.Equal("pppppppp", rows[32]);
         Assert.Equal("eeeeeeee", rows[33]);
         Assert.Equal("gggggggg", rows[36]);
-        Assert.Equal(2, reader.GetLevelCount());
+        Assert.Equal(3, reader.GetLevelCount());
     }
 }
