@@ -103,12 +103,13 @@ public class GameplayTests
         Assert.Equal(1f, Time.timeScale);
     }
 
-    // The last level is the boss level (J10): side hits as soon as the gate starts the boss, then the slow motion and the next gate.
+    // The last level is the boss level (J10): side hits once the boss's intro is over, then the slow motion and the next gate.
     internal static void BeatTheBoss()
     {
         BossManager bosses = Find<BossManager>();
         for (int i = 0; i < 300 && (bosses.CurrentBoss == null || !bosses.CurrentBoss.gameObject.activeSelf); i++) TestGame.Run("wait 0.1");
-        while (bosses.CurrentBoss != null) bosses.CurrentBoss.HandleCollision(CollisionType.Side);
+        TestGame.Run("wait 7");
+        for (int i = 0; i < 20 && bosses.CurrentBoss != null; i++) bosses.CurrentBoss.HandleCollision(CollisionType.Side);
         TestGame.Run("wait 10");
     }
 

@@ -13,6 +13,7 @@ public static class TestGame
     {
         EngineLoop.Reset();
         Time.timeScale = 1;
+        UnityEngine.Random.InitState(1);
         PlayerPrefs.UseFile(Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid() + ".json"));
         string remote = null;
         if (pRemoteSettingsJson != null) File.WriteAllText(remote = Path.GetTempFileName(), pRemoteSettingsJson);
