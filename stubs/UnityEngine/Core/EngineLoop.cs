@@ -133,10 +133,9 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1;
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float time => (float)_time;
-        public static float unscaledTime => (float)_real;
         public static float realtimeSinceStartup => (float)_real;
         public static float timeSinceLevelLoad => (float)_sinceLoad;
+
         public static int frameCount { get; private set; }
 
         internal static void Advance()

@@ -35,8 +35,6 @@ namespace UnityEngine
         public static Shader Find(string name) => new Shader { name = name };
         public static void SetGlobalFloat(string name, float value) => _globals[name] = value;
         public static void SetGlobalInt(string name, int value) => _globals[name] = value;
-        public static float GetGlobalFloat(string name) => _globals.TryGetValue(name, out float v) ? v : 0f;
-        public static int GetGlobalInt(string name) => (int)GetGlobalFloat(name);
     }
 
     public class Material : Object
