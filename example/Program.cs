@@ -1,6 +1,7 @@
 // The start: builds what Unity's scenes would hold (Scenes.cs) and runs frames, taking the player's
 // input from standard input, one command a line, until the input ends or the game quits.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
@@ -13,6 +14,7 @@ public static class Program
     {
         Scenes.Boot();
         FindObjectOfType<ApplicationStateManager>().OnSetState += pState => Console.WriteLine("State: " + pState);
+        WatchBoss(FindObjectOfType<BossManager>(), FindObjectOfType<GameEngine>());
         EngineLoop.Step();
         string line;
         while (!Application.IsQuitting && (line = Console.ReadLine()) != null)
@@ -22,6 +24,35 @@ public static class Program
     }
 
     private static T FindObjectOfType<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
+
+    // There is no renderer, so the boss (J10) is told as the screen would show it: its intro, its
+    // head's animations, where it moves, summoned rows, hits, exploding parts and its death.
+    private static void WatchBoss(BossManager pBosses, GameEngine pEngine)
+    {
+        BossMain boss = null;
+        int parts = 0;
+        var playing = new HashSet<string>();
+        pEngine.OnBossCollision += pType => Console.WriteLine("Boss: collision " + pType);
+        EngineLoop.FrameUpdate += () =>
+        {
+            BossMain current = pBosses.CurrentBoss;
+            if (current != null && current != boss && current.gameObject.activeSelf)
+            {
+                boss = current;
+                parts = boss.Body.PartsLeft;
+                Console.WriteLine("Boss: intro, " + parts + " parts");
+                Transform at = boss.Movement.transform;
+                boss.Movement.OnReachedTarget += () => Console.WriteLine("Boss: moved to x " + at.position.x.ToString("0", CultureInfo.InvariantCulture) + " z " + at.position.z.ToString("0", CultureInfo.InvariantCulture));
+                boss.Summoner.OnSummonBlocks += (pRows, pDuration) => Console.WriteLine("Boss: summons rows " + pRows.name);
+                boss.OnDeath += () => Console.WriteLine("Boss: dies");
+            }
+            if (boss == null) return;
+            if (boss.Body.PartsLeft < parts) Console.WriteLine("Boss: a part explodes, " + (parts = boss.Body.PartsLeft) + " left");
+            string[] now = boss.Body.Head.GetComponentInChildren<Animator>().BoolsOn.ToArray();
+            foreach (string animation in now.Where(a => !playing.Contains(a))) Console.WriteLine("Boss: " + animation);
+            playing = new HashSet<string>(now);
+        };
+    }
 
     public static void Run(string pCommand)
     {

@@ -51,7 +51,9 @@ public static partial class Scenes
         Transform effects = Add<Transform>(world, "LevelCompleteEffects");
         LevelCompleteEffects complete = Set(effects.gameObject.AddComponent<LevelCompleteEffects>(), "_timeBetweenRow", 0.2f,
             "_firstRow", Particles(effects, "first", 2), "_secondRow", Particles(effects, "second", 2), "_thirdRow", Particles(effects, "third", 2));
+        // A boss appears at its manager, up the track, for its intro, then runs to its baseline nearer the character.
         BossManager boss = Add<BossManager>(world);
+        boss.transform.localPosition = new Vector3(0, 0, 16);
         Set(boss, "_bossCompleteParticles", Particles(boss.transform, "bossComplete", 2));
 
         return Set(state, "_engine", Set(Add<GameEngine>(world), "_config", config), "_builder", builder,

@@ -13,10 +13,11 @@ public class BossTests
     private static BossConfig Config() => DataAssets.Load<BossConfig>("Boss/Boss1");
 
     // A player past the tutorial reaching the boss level (3): its gem objective is met, then the gate starts the boss.
-    private static BossMain PlayToBoss()
+    // The fight is random: with seed 4 the character wins it, with seed 9 the boss's first charge hits it from the front.
+    private static BossMain PlayToBoss(int pSeed)
     {
         TestGame.Reset();
-        Random.InitState(4);
+        Random.InitState(pSeed);
         new LevelData().SetFirstTutorialComplete();
         new LevelData().SetMaxLevel(3);
         new ApplicationData().DiscardTutorial();
@@ -30,7 +31,7 @@ public class BossTests
     [Fact]
     public void J10_TheGateStartsTheBossWhoActsSummonsAndLosesPartsToSideHitsThenDiesAndUnlocksItsItem()
     {
-        BossMain boss = PlayToBoss();
+        BossMain boss = PlayToBoss(4);
         Assert.True(boss.gameObject.activeSelf);
         Animator head = boss.Body.Head.GetComponentInChildren<Animator>();
         int summons = 0;
@@ -59,15 +60,12 @@ public class BossTests
     [Fact]
     public void J10_AFrontHitFailsTheLevelAndTheBossKeepsTaunting()
     {
-        BossMain boss = PlayToBoss();
-        for (int i = 0; i < 100 && boss.Movement.transform.position.z < 6; i++) TestGame.Run("wait 0.1");
-        int failed = 0;
-        Find<GameEngine>().OnBossCollision += pType => failed += pType == CollisionType.DeathFront ? 1 : 0;
-        SelletecMain selletec = Find<SelletecMain>();
-        LeanTween.cancel(boss.Movement.gameObject);
-        boss.Movement.transform.position = selletec.transform.position + new Vector3(0, 0, 0.8f);
-        EngineLoop.Step();
-        Assert.Equal(1, failed);
+        BossMain boss = PlayToBoss(9);
+        var hits = new List<CollisionType>();
+        Find<GameEngine>().OnBossCollision += hits.Add;
+        for (int i = 0; i < 300 && hits.Count == 0; i++) TestGame.Run("wait 0.1");
+        Assert.Equal(new[] { CollisionType.DeathFront }, hits);
+        Assert.Equal(GameLoopState.Outro, GameplayTests.Loop().CurrentState);
         var taunts = new HashSet<float>();
         for (int i = 0; i < 40; i++)
         {
@@ -81,7 +79,7 @@ public class BossTests
     [Fact]
     public void TheAIReturnsOffTheBaselineAndOtherwiseAttacksOnlyWhenTheCharacterRunsAtIt()
     {
-        BossMain boss = PlayToBoss();
+        BossMain boss = PlayToBoss(4);
         BossAI ai = boss.GetComponent<BossAI>();
         SelletecMain selletec = Find<SelletecMain>();
         BossConfig config = Config();

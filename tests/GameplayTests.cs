@@ -9,7 +9,7 @@ public class GameplayTests
 {
     private static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
 
-    private static GameLoopManager Loop() => (GameLoopManager)typeof(GameplayState).GetField("_loopMan", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Find<GameplayState>());
+    internal static GameLoopManager Loop() => (GameLoopManager)typeof(GameplayState).GetField("_loopMan", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Find<GameplayState>());
 
     // A returning player (tutorial done) starting a session at pLevel.
     private static void StartAtLevel(int pLevel)

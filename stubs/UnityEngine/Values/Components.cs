@@ -88,6 +88,7 @@ namespace UnityEngine
         readonly List<string> _triggers = new List<string>();
         public float speed = 1f;
         public IReadOnlyList<string> Triggers => _triggers; // stand-in only: triggers set so far, oldest first
+        public IEnumerable<string> BoolsOn => _bools.Where(b => b.Value).Select(b => b.Key); // stand-in only
         public void SetBool(string name, bool value) => _bools[name] = value;
         public bool GetBool(string name) => _bools.TryGetValue(name, out bool b) && b;
         public void SetTrigger(string name) => _triggers.Add(name);
