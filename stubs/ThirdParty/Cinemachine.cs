@@ -21,6 +21,5 @@ namespace Cinemachine
     public class CinemachineBasicMultiChannelPerlin : CinemachineComponentBase
     {
         public float m_AmplitudeGain = 1;
-        public float m_FrequencyGain = 1;
     }
 }

@@ -8,27 +8,22 @@ namespace DarkTonic.MasterAudio
     [AttributeUsage(AttributeTargets.Field)]
     public class SoundGroupAttribute : Attribute { }
 
-    // No audio is made: the class keeps which sounds and playlist would be playing and how loud.
+    // No audio is made: the class keeps which playlist would be playing, how loud, and the muted buses.
     public class MasterAudio : MonoBehaviour
     {
-        private static readonly HashSet<string> _playingSounds = new HashSet<string>();
         private static readonly HashSet<string> _mutedBuses = new HashSet<string>();
         private static float _fadeTarget = 1, _fadeSpeed;
 
         // Stand-in only: read-back state for tests.
-        public static IReadOnlyCollection<string> PlayingSounds { get { return _playingSounds; } }
         public static IReadOnlyCollection<string> MutedBuses { get { return _mutedBuses; } }
         public static string CurrentPlaylist { get; private set; }
         public static bool PlaylistsPaused { get; private set; }
         public static bool PlaylistsMuted { get; private set; }
         public static float PlaylistVolume { get; private set; } = 1;
 
-        public static void PlaySound(string sType)
-        {
-            if (!string.IsNullOrEmpty(sType)) _playingSounds.Add(sType);
-        }
+        public static void PlaySound(string sType) { }
 
-        public static void StopAllOfSound(string sType) { _playingSounds.Remove(sType); }
+        public static void StopAllOfSound(string sType) { }
 
         public static void MuteBus(string busName) { _mutedBuses.Add(busName); }
 

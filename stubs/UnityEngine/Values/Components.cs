@@ -79,19 +79,16 @@ namespace UnityEngine
         Vector3[] _positions = new Vector3[0];
         public int positionCount { get => _positions.Length; set => Array.Resize(ref _positions, Math.Max(0, value)); }
         public void SetPosition(int index, Vector3 position) => _positions[index] = position;
-        public Vector3 GetPosition(int index) => _positions[index];
     }
 
     public class Animator : Behaviour
     {
         readonly Dictionary<string, bool> _bools = new Dictionary<string, bool>();
-        readonly List<string> _triggers = new List<string>();
         public float speed = 1f;
-        public IReadOnlyList<string> Triggers => _triggers; // stand-in only: triggers set so far, oldest first
         public IEnumerable<string> BoolsOn => _bools.Where(b => b.Value).Select(b => b.Key); // stand-in only
         public void SetBool(string name, bool value) => _bools[name] = value;
         public bool GetBool(string name) => _bools.TryGetValue(name, out bool b) && b;
-        public void SetTrigger(string name) => _triggers.Add(name);
+        public void SetTrigger(string name) { } // no state machine here consumes triggers
     }
 
     public enum ParticleSystemStopBehavior { StopEmittingAndClear, StopEmitting }
@@ -118,7 +115,6 @@ namespace UnityEngine
         [SerializeField] Vector3 _velocity;
         public bool isPlaying { get; private set; }
         public bool isEmitting { get; private set; }
-        public bool isStopped => !isPlaying;
         public bool HasParticles { get; private set; } // stand-in only: emitted particles not yet cleared
         public VelocityOverLifetimeModule velocityOverLifetime => new VelocityOverLifetimeModule(this);
 
@@ -145,7 +141,6 @@ namespace UnityEngine
         public TextAsset() : this("") { }
         public TextAsset(string text) { _text = text ?? ""; }
         public string text => _text;
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(_text);
         public override string ToString() => _text;
     }
 }

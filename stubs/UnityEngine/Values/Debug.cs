@@ -15,7 +15,6 @@ namespace UnityEngine
         public static void LogError(object message) => Write("Error: " + message);
         public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception e) => Write("Exception: " + e);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
     }
 
     public enum KeyCode { None = 0, Space = 32, Escape = 27, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276 }
@@ -26,9 +25,7 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> _down = new HashSet<KeyCode>();
         public static bool multiTouchEnabled { get; set; } = true;
         public static bool anyKey => _down.Count > 0;
-        public static bool anyKeyDown => _down.Count > 0;
         public static bool GetKeyDown(KeyCode key) => _down.Contains(key);
-        public static bool GetKey(KeyCode key) => _down.Contains(key);
         public static void PressKey(KeyCode key) => _down.Add(key);
         internal static void EndFrame() => _down.Clear();
     }

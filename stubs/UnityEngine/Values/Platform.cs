@@ -72,7 +72,7 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static string _path;
-        static JsonObject _ints, _floats, _strings;
+        static JsonObject _ints, _strings;
         static void Ensure()
         {
             if (_ints != null) return;
@@ -82,32 +82,27 @@ namespace UnityEngine
             try { if (File.Exists(_path)) root = JsonNode.Parse(File.ReadAllText(_path)) as JsonObject; }
             catch (JsonException) { Console.WriteLine("PlayerPrefs: unreadable file " + _path + ", starting empty"); }
             _ints = root?["ints"] as JsonObject ?? new JsonObject();
-            _floats = root?["floats"] as JsonObject ?? new JsonObject();
             _strings = root?["strings"] as JsonObject ?? new JsonObject();
         }
         static void Write()
         {
             string dir = Path.GetDirectoryName(Path.GetFullPath(_path));
             Directory.CreateDirectory(dir);
-            var root = new JsonObject { ["ints"] = _ints.DeepClone(), ["floats"] = _floats.DeepClone(), ["strings"] = _strings.DeepClone() };
+            var root = new JsonObject { ["ints"] = _ints.DeepClone(), ["strings"] = _strings.DeepClone() };
             File.WriteAllText(_path, root.ToJsonString(new JsonSerializerOptions { WriteIndented = true, Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping }));
         }
         static void Set(JsonObject table, string key, JsonNode value)
         {
-            Ensure(); _ints.Remove(key); _floats.Remove(key); _strings.Remove(key);
+            Ensure(); _ints.Remove(key); _strings.Remove(key);
             table[key] = value; Write();
         }
         public static void UseFile(string path) { _path = path; _ints = null; Ensure(); }
         public static void SetInt(string key, int value) { Set(_ints, key, value); }
-        public static void SetFloat(string key, float value) { Set(_floats, key, value); }
         public static void SetString(string key, string value) { Set(_strings, key, value ?? ""); }
         public static int GetInt(string key, int defaultValue = 0) { Ensure(); return _ints[key] is JsonNode n ? n.GetValue<int>() : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0f) { Ensure(); return _floats[key] is JsonNode n ? n.GetValue<float>() : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { Ensure(); return _strings[key] is JsonNode n ? n.GetValue<string>() : defaultValue; }
-        public static bool HasKey(string key) { Ensure(); return _ints.ContainsKey(key) || _floats.ContainsKey(key) || _strings.ContainsKey(key); }
-        public static void DeleteKey(string key) { Ensure(); if (_ints.Remove(key) | _floats.Remove(key) | _strings.Remove(key)) Write(); }
-        public static void DeleteAll() { Ensure(); _ints.Clear(); _floats.Clear(); _strings.Clear(); Write(); }
-        public static void Save() { Ensure(); Write(); }
+        public static bool HasKey(string key) { Ensure(); return _ints.ContainsKey(key) || _strings.ContainsKey(key); }
+        public static void DeleteKey(string key) { Ensure(); if (_ints.Remove(key) | _strings.Remove(key)) Write(); }
     }
 
     public static class ScreenCapture
@@ -152,8 +147,6 @@ namespace UnityEngine
         public static int GetCount() => Keys.Count;
         public static int GetInt(string key, int defaultValue = 0) =>
             Get(key) is JsonValue v ? (v.TryGetValue(out double d) ? (int)d : int.TryParse(v.ToString(), out int i) ? i : defaultValue) : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) =>
-            Get(key) is JsonValue v ? (v.TryGetValue(out double d) ? (float)d : float.TryParse(v.ToString(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : defaultValue) : defaultValue;
         public static bool GetBool(string key, bool defaultValue = false) =>
             Get(key) is JsonValue v ? (v.TryGetValue(out bool b) ? b : v.TryGetValue(out double d) ? d != 0 : bool.TryParse(v.ToString(), out b) ? b : defaultValue) : defaultValue;
         public static string GetString(string key, string defaultValue = "") =>
