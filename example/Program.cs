@@ -59,24 +59,42 @@ public static class Program
         string[] parts = pCommand.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
         if (parts.Length == 0) return;
         string arg = parts.Length > 1 ? parts[1].Trim() : "";
-        switch (parts[0])
+        // As Unity does, an exception in a handler is logged and the game goes on.
+        try
         {
-            case "wait": EngineLoop.Run(float.Parse(arg, CultureInfo.InvariantCulture)); return;
-            case "click": Click(arg); break;
-            case "tap": Tap(arg); break;
-            case "key": Input.PressKey(Enum.Parse<KeyCode>(arg, true)); break;
-            case "background": EngineLoop.SendApplicationPause(true); break;
-            case "foreground": EngineLoop.SendApplicationPause(false); break;
-            case "show": Console.Write(Show()); return;
-            default: Console.WriteLine("Unknown command: " + pCommand); return;
+            switch (parts[0])
+            {
+                case "wait": EngineLoop.Run(float.Parse(arg, CultureInfo.InvariantCulture)); return;
+                case "click": Click(arg); break;
+                case "tap": Tap(arg); break;
+                case "key": Input.PressKey(Enum.Parse<KeyCode>(arg, true)); break;
+                case "background": EngineLoop.SendApplicationPause(true); break;
+                case "foreground": EngineLoop.SendApplicationPause(false); break;
+                case "show": Console.Write(Show()); return;
+                default: Console.WriteLine("Unknown command: " + pCommand); return;
+            }
+        }
+        catch (Exception e)
+        {
+            Debug.LogException(e);
         }
         EngineLoop.Step();
     }
 
     private static string PathOf(Transform pTransform) => pTransform.parent == null ? pTransform.name : PathOf(pTransform.parent) + "/" + pTransform.name;
 
+    private static bool Named(Transform pTransform, string pName) => ("/" + PathOf(pTransform)).EndsWith("/" + pName);
+
+    // What a tween moved off-screen is not on screen: the UI offsets above it put it past the screen's edge.
+    private static bool OnScreen(Transform pTransform)
+    {
+        Vector2 offset = Vector2.zero;
+        for (Transform t = pTransform; t != null; t = t.parent) if (t is RectTransform rect) offset += rect.anchoredPosition;
+        return Mathf.Abs(offset.x) < Screen.width && Mathf.Abs(offset.y) < Screen.height;
+    }
+
     private static GameObject Find(string pName) => UnityEngine.Object.FindObjectsOfType<Transform>()
-        .Where(t => t.name == pName || PathOf(t).EndsWith("/" + pName)).Select(t => t.gameObject).FirstOrDefault();
+        .Where(t => Named(t, pName) && OnScreen(t)).Select(t => t.gameObject).FirstOrDefault();
 
     // "click NAME N" clicks the N-th of several active buttons that match (pooled entries share a name).
     private static void Click(string pName)
@@ -85,7 +103,7 @@ public static class Program
         int index = parts.Length > 1 && int.TryParse(parts[^1], out int n) ? n - 1 : 0;
         if (index > 0 || parts.Length > 1 && parts[^1] == "1") pName = string.Join(" ", parts[..^1]);
         Button button = UnityEngine.Object.FindObjectsOfType<Button>()
-            .Where(b => b.isActiveAndEnabled && (b.name == pName || PathOf(b.transform).EndsWith("/" + pName))).Skip(index).FirstOrDefault();
+            .Where(b => b.isActiveAndEnabled && Named(b.transform, pName) && OnScreen(b.transform)).Skip(index).FirstOrDefault();
         if (button == null) Console.WriteLine("No active button " + pName);
         else if (!button.interactable) Console.WriteLine("Button " + pName + " is not interactable");
         else button.onClick.Invoke();
@@ -105,8 +123,8 @@ public static class Program
         var output = new System.Text.StringBuilder();
         foreach (Transform canvas in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
         {
-            string[] texts = canvas.GetComponentsInChildren<Text>().Where(t => !string.IsNullOrEmpty(t.text)).Select(t => t.name + "=\"" + t.text + "\"").ToArray();
-            string[] buttons = canvas.GetComponentsInChildren<Button>().Select(b => b.transform.parent != null && b.transform.parent.name.EndsWith("(Clone)") ? b.transform.parent.name + "/" + b.name : b.name).ToArray();
+            string[] texts = canvas.GetComponentsInChildren<Text>().Where(t => !string.IsNullOrEmpty(t.text) && OnScreen(t.transform)).Select(t => t.name + "=\"" + t.text + "\"").ToArray();
+            string[] buttons = canvas.GetComponentsInChildren<Button>().Where(b => OnScreen(b.transform)).Select(b => b.transform.parent != null && b.transform.parent.name.EndsWith("(Clone)") ? b.transform.parent.name + "/" + b.name : b.name).ToArray();
             if (texts.Length == 0 && buttons.Length == 0) continue;
             output.AppendLine("[" + canvas.name + "] texts: " + string.Join(", ", texts) + " | buttons: " + string.Join(", ", buttons));
         }

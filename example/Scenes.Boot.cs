@@ -30,7 +30,7 @@ public static partial class Scenes
         cdprCheck.PrivacySettingsPopupPrefab = PrivacyPopupPrefab();
         cdprCheck.Container = pRoot;
 
-        MenuTweener loadScreen = Add<MenuTweener>(Add<Transform>(pRoot, "LoadScreen"), "loadScreen");
+        MenuTweener loadScreen = Set(Add<MenuTweener>(Add<Transform>(pRoot, "LoadScreen"), "loadScreen"), "_startIn", true);
         Set(Add<ApplicationStateManager>(pRoot),
             "LSource", Add<LanguageSource>(pRoot),
             "_sceneLoader", sceneLoader,

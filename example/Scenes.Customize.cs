@@ -78,11 +78,19 @@ public static partial class Scenes
     // Widgets whose _button is the Button they require on their own object.
     private static T OwnButton<T>(T pWidget) where T : Component => Set(pWidget, "_button", pWidget.GetComponent<Button>());
 
-    private static SelletecVisual Visual(SelletecVisual pVisual) => Set(pVisual,
+    // The worn items' nodes under pModel (default: the visual's own object), the head, skin coloured, beside the eyes.
+    private static SelletecVisual Visual(SelletecVisual pVisual, Transform pModel = null)
+    {
+        pModel = pModel ?? pVisual.transform;
+        Transform eyes = Add<Transform>(pModel, "eyesParent");
+        Set(Add<MeshRenderer>(eyes, "Selletec_Head"), "sharedMaterials", new[] { Asset<Material>("Custom/MatcapComp") });
+        return Set(pVisual, "_helmetParent", Add<Transform>(pModel, "helmetParent"), "_eyesParent", eyes,
+            "_noseParent", Add<Transform>(pModel, "noseParent"), "_mouthParent", Add<Transform>(pModel, "mouthParent"),
         "_allHelmets", Asset<CharacterCustomizationItems>("AllHelmets"), "_allHelmetAttachments", Asset<CharacterCustomizationItems>("AllHelmetAttachments"),
         "_allEyes", Asset<CharacterCustomizationItems>("AllEyes"), "_allNoses", Asset<CharacterCustomizationItems>("AllNoses"),
         "_allMouths", Asset<CharacterCustomizationItems>("AllMouths"), "_defaultSet", Asset<CharacterCustomizationItems>("DefaultSet"),
         "_itemColors", Asset<CharacterCustomizationColors>("ItemColors"), "_skinAndNose", Asset<CharacterCustomizationColors>("SkinAndNoseColors"));
+    }
 
     private static CustomizeState BuildCustomizeState(Transform pRoot)
     {

@@ -17,8 +17,9 @@ public static partial class Scenes
 
         PauseUI pause = UICanvas<PauseUI>(pRoot, out Transform container);
         Transform notPaused = Add<RectTransform>(container, "notPausedContainer");
-        MenuTweener pausedMenu = Add<MenuTweener>(container, "pausedMenu");
+        MenuTweener pausedMenu = Set(Add<MenuTweener>(container, "pausedMenu"), "_unscaledTime", true);
         FillUnder(Set(pause, "_notPausedContainer", notPaused, "_pauseButton", Add<Button>(notPaused, "pauseButton"), "_pausedMenuTweener", pausedMenu,
+            "_pausedBackgroundMenuTweener", Set(Add<MenuTweener>(container, "pausedBackground"), "_unscaledTime", true),
             "_resumeButton", Add<Button>(pausedMenu.transform, "resumeButton"), "_optionsButton", Add<Button>(pausedMenu.transform, "optionsButton")), container);
 
         GameInputUI input = UICanvas<GameInputUI>(pRoot, out container);
@@ -60,13 +61,15 @@ public static partial class Scenes
 
         GoldbarPanel goldbar = Add<GoldbarPanel>(container, "goldbarPanel");
         Transform loot = Add<RectTransform>(goldbar.transform, "lootAvailableContainer"), noLoot = Add<RectTransform>(goldbar.transform, "noLootContainer");
-        Set(goldbar, "_lootAvailableContainer", loot.gameObject, "_lootButton", Add<LootboxButton>(loot, "lootButton"), "_noLootContainer", noLoot.gameObject,
+        Set(goldbar, "_menuTweener", goldbar.gameObject.AddComponent<MenuTweener>(), "_lootAvailableContainer", loot.gameObject, "_lootButton", Add<LootboxButton>(loot, "lootButton"), "_noLootContainer", noLoot.gameObject,
             "_noLootTypeWriter", Add<UITextTypeWriter>(noLoot, "noLootText"), "_goldbarLootConfig", Asset<GoldbarLootConfig>("GoldbarLootConfig"), "_maxMoveDuration", 2f);
 
         LevelGuideUI guide = Add<LevelGuideUI>(container, "levelGuide");
-        ScrollRect scroll = Add<ScrollRect>(guide.transform, "scrollRect");
+        MenuTweener guidePanel = Add<MenuTweener>(guide.transform, "panel");
+        ScrollRect scroll = Add<ScrollRect>(guidePanel.transform, "scrollRect");
         scroll.content = Add<RectTransform>(scroll.transform, "content");
-        Set(guide, "_scrollRect", scroll, "_entryPrefab", Asset<LevelGuideEntry>("LevelGuideEntry"));
+        FillUnder(Set(guide, "_panelTweener", guidePanel, "_backgroundTweener", Add<MenuTweener>(guide.transform, "background"), "_scrollRect", scroll,
+            "_entryPrefab", Asset<LevelGuideEntry>("LevelGuideEntry")), guidePanel.transform);
 
         FillUnder(Set(gameOver, "_levelConfig", Asset<LevelConfigScriptableObject>("LevelConfig"), "_premiumTweener", premium, "_premiumButton", Add<Button>(premium.transform, "premiumButton"),
             "_buttonPanelMenuTweener", buttons, "_restartCurrentLvlButton", restartCurrent, "_currentLevelText", Add<Text>(restartCurrent.transform, "currentLevelText"),

@@ -24,14 +24,16 @@ public static partial class Scenes
             "_wallLength", 30f, "_leftWallSideOffset", -2f, "_rightWallSideOffset", 16f, "_startingWalls", 3);
         Set(builder, "_blockBuilder", blocks, "_wallBuilder", walls, "_levelMover", mover);
 
-        // The character: all its parts on one object under the gameplay parent, its trail beside them.
+        // The character: all its parts on one object under the gameplay parent, its trail beside them, and
+        // the model that the Big power-up scales and the movement turns, holding the worn items.
         Transform selletecParent = Add<Transform>(world, "selletecGameplayParent");
         SelletecMain selletec = Add<SelletecMain>(selletecParent, "Selletec");
         selletec.transform.localPosition = new Vector3(7, 0, 0);
         GameObject body = selletec.gameObject;
+        Transform model = Add<Transform>(selletec.transform, "model");
         SelletecModifiers modifiers = body.AddComponent<SelletecModifiers>();
-        Set(selletec, "_config", config, "_modifiers", modifiers, "_selletecVisual", Visual(body.AddComponent<SelletecVisual>()),
-            "_movement", body.AddComponent<SelletecMovement>(), "_size", body.AddComponent<SelletecSize>(),
+        Set(selletec, "_config", config, "_modifiers", modifiers, "_selletecVisual", Visual(body.AddComponent<SelletecVisual>(), model),
+            "_movement", Set(body.AddComponent<SelletecMovement>(), "_rotationTransform", model), "_size", Set(body.AddComponent<SelletecSize>(), "_sizableTransform", model),
             "_powerup", Set(body.AddComponent<SelletecPowerup>(), "_allPowerups", Asset<AllPowerups>("AllPowerups")),
             "_effects", Set(body.AddComponent<SelletecEffects>(), "_selletecManualTrail", Set(Add<SelletecManualTrail>(selletec.transform, "trail"), "trailResolution", 8, "offset", 0.5f, "lagTime", 0.1f, "localDirectionToUse", SelletecManualTrail.LocalDirections.ZAxis)),
             "_selletecSounds", Set(body.AddComponent<SelletecSounds>(), "_hitWall", "hitWall", "_wrongTackle", "wrongTackle", "_gameOver", "gameOver",

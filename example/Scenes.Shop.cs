@@ -15,9 +15,10 @@ public static partial class Scenes
     private static void BuildShop(Transform pRoot)
     {
         IAPShopUI shop = Add<IAPShopUI>(pRoot);
+        // Hide snaps the panel and background out, so they sit beside the container that it hides.
         Transform container = Add<RectTransform>(shop.transform, "container");
-        MenuTweener panel = Add<MenuTweener>(container, "panel");
-        Set(shop, "_container", container, "_panelTweener", panel, "_backgroundTweener", Add<MenuTweener>(container, "background"),
+        MenuTweener panel = Add<MenuTweener>(shop.transform, "panel");
+        Set(shop, "_container", container, "_panelTweener", panel, "_backgroundTweener", Add<MenuTweener>(shop.transform, "background"),
             "_uiBlockerPrefab", GameObject.CreatePrefab("uiBlocker"), "_closeButton", Add<Button>(panel.transform, "closeButton"),
             "_disableAdsButton", PriceButton(panel.transform, "disableAdsButton", "iap.disableAds"),
             "_rareItemsButton", PriceButton(panel.transform, "rareItemsButton", "iap.rareItems"),

@@ -66,8 +66,8 @@ public class IAPShopUI : CanvasUI {
 
     public override void Show() {
         ApplicationEvents.instance.OnEscapePressed += HandleEscapePressed;
-        base.Show();
         UpdateButtonStates();
+        base.Show();
         _panelTweener.TweenIn();
         _backgroundTweener.TweenIn();
     }

@@ -10,6 +10,10 @@ public class MenuTweener : MonoBehaviour
     private float _duration = 0.3f;
     [SerializeField]
     private LeanTweenType _ease = LeanTweenType.easeInOutQuad;
+    [SerializeField]
+    private bool _startIn;
+    [SerializeField]
+    private bool _unscaledTime;
 
     private RectTransform _rectTransform;
     private Vector2 _inPosition;
@@ -33,12 +37,16 @@ public class MenuTweener : MonoBehaviour
         }
         _rectTransform = GetComponent<RectTransform>();
         _inPosition = _rectTransform.anchoredPosition;
+        if (!_startIn)
+        {
+            _rectTransform.anchoredPosition = _inPosition + _outOffset;
+        }
         _isInitialized = true;
     }
 
     public void TweenIn()
     {
-        TweenIn(false, null);
+        TweenIn(_unscaledTime, null);
     }
 
     public void TweenIn(bool pUnscaledTime)
@@ -48,7 +56,7 @@ public class MenuTweener : MonoBehaviour
 
     public void TweenIn(Action pOnComplete)
     {
-        TweenIn(false, pOnComplete);
+        TweenIn(_unscaledTime, pOnComplete);
     }
 
     public void TweenIn(bool pUnscaledTime, Action pOnComplete)
@@ -59,7 +67,7 @@ public class MenuTweener : MonoBehaviour
 
     public void TweenOut()
     {
-        TweenOut(false, null);
+        TweenOut(_unscaledTime, null);
     }
 
     public void TweenOut(bool pUnscaledTime)
@@ -69,7 +77,7 @@ public class MenuTweener : MonoBehaviour
 
     public void TweenOut(Action pOnComplete)
     {
-        TweenOut(false, pOnComplete);
+        TweenOut(_unscaledTime, pOnComplete);
     }
 
     public void TweenOut(bool pUnscaledTime, Action pOnComplete)

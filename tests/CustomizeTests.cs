@@ -54,7 +54,10 @@ public class CustomizeTests
         Assert.Equal(ApplicationState.Customize, _state);
         CharacterCustomizationSet active = Data.SetData.GetActiveSet();
         Assert.Equal(new[] { 2, 2, 1 }, new[] { active.HelmetId, active.HelmetColorIndex, active.FaceColorIndex });
-        Assert.Equal("Helmet2(Clone)", Live("CustomizeSelletec").Find("visual/helmetParent").GetComponentInChildren<CharacterCustomizationItem>().name);
+        Transform visual = Live("CustomizeSelletec").Find("visual");
+        Assert.Equal("Helmet2(Clone)", visual.Find("helmetParent").GetComponentInChildren<CharacterCustomizationItem>().name);
+        Assert.Equal(Scenes.Asset<CharacterCustomizationColors>("ItemColors").Colors[2], visual.Find("helmetParent").GetComponentInChildren<MeshRenderer>().materials[0].GetColor("_DiffuseColor"));
+        Assert.Equal(Scenes.Asset<CharacterCustomizationColors>("SkinAndNoseColors").Colors[1], visual.Find("eyesParent/Selletec_Head").GetComponent<MeshRenderer>().materials[0].GetColor("_DiffuseColor"));
 
         TestGame.Run("click saveButton", "click helmetTab");
         Click<ItemViewEntry>(e => e.CurrentItem != null && e.CurrentItem.Id == 1);
@@ -103,7 +106,7 @@ public class CustomizeTests
         Assert.Equal(93, Highlighted().CurrentItem.Id);
 
         Data.GiftData.AddGiftToQueue(CustomizationType.Eyes, 2);
-        TestGame.Run("wait 2", "click giftTab", "click openGiftButton", "wait 2", "tap GiftBox", "wait 4.2");
+        TestGame.Run("wait 2", "click giftTab", "wait 1", "click openGiftButton", "wait 2", "tap GiftBox", "wait 4.2");
         Assert.Equal(ApplicationState.Customize, _state);
         Assert.Same(Item("Eyes2"), Highlighted().CurrentItem);
         Assert.True(Data.AssetsData.IsItemUnlocked(Item("Eyes2")));

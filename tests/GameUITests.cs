@@ -41,7 +41,7 @@ public class GameUITests
             TestGame.Run(pause);
             Assert.True(Time.timeScale == 0 && MasterAudio.PlaylistsPaused);
             Assert.DoesNotContain("pauseButton", Program.Show());
-            TestGame.Run(pause == "key Escape" ? "key Escape" : "click resumeButton");
+            TestGame.Run("wait 1", pause == "key Escape" ? "key Escape" : "click resumeButton");
             Assert.True(Time.timeScale == 1 && !MasterAudio.PlaylistsPaused);
         }
         TestGame.Run("click pauseButton", "click optionsButton");
@@ -89,7 +89,7 @@ public class GameUITests
     }
 
     [Theory]
-    [InlineData("click levelGuide/closeButton")]
+    [InlineData("click levelGuide/panel/closeButton")]
     [InlineData("key Escape")]
     public void J13_LevelGuideListsLevelsAndBossesAndCloses(string pClose)
     {

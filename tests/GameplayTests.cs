@@ -33,7 +33,7 @@ public class GameplayTests
         TestGame.Run("wait 10");
         Assert.Equal(1, PlayerPrefs.GetInt("max_level"));
         Assert.True(PlayerPrefs.GetInt("coins") > 0);
-        Transform helmet = Find<SelletecMain>().transform.Find("helmetParent");
+        Transform helmet = Find<SelletecMain>().transform.Find("model/helmetParent");
         Assert.Equal(1, helmet.childCount);
         int helmetId = Find<ApplicationStateManager>().GameData.SetData.GetActiveSet().HelmetId;
         Assert.StartsWith(DataAssets.Load<CharacterCustomizationItems>("AllHelmets").GetEntry(helmetId).name, helmet.GetChild(0).name);
@@ -53,11 +53,14 @@ public class GameplayTests
 
         SelletecMain selletec = Find<SelletecMain>();
         Assert.Equal(PowerupType.Big, selletec.Powerup.InventoryPowerup.PowerupType);
+        Transform model = selletec.transform.Find("model/helmetParent").parent;
         TestGame.Run("tap powerupButton", "wait 1");
         Assert.Equal(1f, selletec.Size.CollisionRadius);
+        Assert.Equal(Vector3.one * 2, model.localScale);
         TestGame.Run("wait 5");
         Assert.Null(selletec.Powerup.ActivePowerup);
         Assert.Equal(0.5f, selletec.Size.CollisionRadius);
+        Assert.Equal(Vector3.one, model.localScale);
     }
 
     [Fact]
@@ -85,7 +88,7 @@ public class GameplayTests
             Assert.Equal(0f, Time.timeScale);
             Assert.Equal(GameLoopState.Paused, Loop().CurrentState);
             Assert.True(DarkTonic.MasterAudio.MasterAudio.PlaylistsPaused);
-            TestGame.Run(pause == "background" ? "foreground" : "wait 0", "click resumeButton");
+            TestGame.Run(pause == "background" ? "foreground" : "wait 0", "wait 1", "click resumeButton");
             Assert.Equal(1f, Time.timeScale);
             Assert.Equal(GameLoopState.Gameplay, Loop().CurrentState);
             Assert.False(DarkTonic.MasterAudio.MasterAudio.PlaylistsPaused);

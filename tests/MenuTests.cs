@@ -119,7 +119,7 @@ public class MenuTests
     public void J5_SettingsFromPauseSetSoundConsentLanguageRestoreAndEscapeReturns()
     {
         TestGame.Start();
-        TestGame.Run("click ClosePopupButton", "click startButton", "wait 6", "click pauseButton", "click optionsButton", "wait 1");
+        TestGame.Run("click ClosePopupButton", "click startButton", "wait 6", "click pauseButton", "wait 1", "click optionsButton", "wait 1");
         Assert.True(Settings.IsActive);
         MasterAudio.UnmuteAllPlaylists();
         MasterAudio.UnmuteBus("SFX");
@@ -151,7 +151,7 @@ public class MenuTests
     public void SoundAndConsentSettingsPersistIntoTheNextRun()
     {
         TestGame.Start();
-        TestGame.Run("click ChangeSettingsButton", "tap analyticsToggle", "click backButton", "tap musicToggle", "tap sfxToggle");
+        TestGame.Run("click ChangeSettingsButton", "wait 1", "tap analyticsToggle", "click backButton", "tap musicToggle", "tap sfxToggle");
         MasterAudio.UnmuteAllPlaylists();
         MasterAudio.UnmuteBus("SFX");
         Analytics.enabled = false;

@@ -107,14 +107,14 @@ public class ShopTests
         data.LevelData.SetMaxLevel(5);
         Restart(5);
         Assert.True(Find<FreeInsaleUI>().IsActive);
-        TestGame.Run("click FreeInsaleUI/container/panel/premiumButton", "wait 1");
+        TestGame.Run("wait 1", "click FreeInsaleUI/container/panel/premiumButton", "wait 1");
         Assert.True(_finished);
         Assert.False(Find<FreeInsaleUI>().IsActive);
         Assert.Equal(PaymentModel.Free, data.ApplicationData.GetPaymentModel());
         Assert.Empty(data.ApplicationData.GetPurchasedPackages());
 
         Restart(5);
-        TestGame.Run("click FreeInsaleUI/container/panel/enableAdsButton", "wait 1");
+        TestGame.Run("wait 1", "click FreeInsaleUI/container/panel/enableAdsButton", "wait 1");
         Assert.Equal(PaymentModel.Ads, data.ApplicationData.GetPaymentModel());
         Assert.True(Tapdaq.AdManager.AdShowing);
         TestGame.Run("wait 3");
@@ -154,7 +154,7 @@ public class ShopTests
         ClickAd("okButton");
         Assert.True(Find<IAPShopUI>().IsActive);
         Assert.False(_finished);
-        TestGame.Run("click IAPShopUI/container/panel/closeButton", "wait 1");
+        TestGame.Run("wait 1", "click IAPShopUI/panel/closeButton", "wait 1");
         Assert.True(_finished);
         Assert.False(Find<IAPShopUI>().IsActive);
         Assert.Equal(5, data.LevelData.GetMaxCompletedLevel());
@@ -184,11 +184,13 @@ public class ShopTests
     {
         GameData data = Boot(PaymentModel.Free, 0);
         IAPShopUI shop = Find<IAPShopUI>();
-        foreach (string button in new[] { "premiumButton", "disableAdsButton", "rareItemsButton" })
+        // Each button shows its own product's price from the store's catalog, each time the shop opens.
+        foreach ((string button, string price) in new[] { ("premiumButton", "$4.99"), ("disableAdsButton", "$2.99"), ("rareItemsButton", "$1.99") })
         {
             shop.Show();
-            Assert.Contains(button.Replace("Button", "Label") + "=\"$2.99\"", Program.Show());
-            TestGame.Run("click IAPShopUI/container/panel/" + button, "wait 1");
+            EngineLoop.Run(1);
+            Assert.Contains(button.Replace("Button", "Label") + "=\"" + price + "\"", Program.Show());
+            TestGame.Run("click IAPShopUI/panel/" + button, "wait 1");
             Assert.False(shop.IsActive);
         }
         Assert.Equal(PaymentModel.Free, data.ApplicationData.GetPaymentModel());
@@ -205,13 +207,16 @@ public class ShopTests
         try
         {
             shop.Show();
-            TestGame.Run("click IAPShopUI/container/panel/disableAdsButton", "wait 1");
+            EngineLoop.Run(1);
+            TestGame.Run("click IAPShopUI/panel/disableAdsButton", "wait 1");
             shop.Show();
-            TestGame.Run("click IAPShopUI/container/panel/rareItemsButton", "wait 1");
+            EngineLoop.Run(1);
+            TestGame.Run("click IAPShopUI/panel/rareItemsButton", "wait 1");
             Assert.Equal(new[] { Packages.DisableAds, Packages.UnlockSave }, data.ApplicationData.GetPurchasedPackages());
             Assert.Equal(PaymentModel.Free, data.ApplicationData.GetPaymentModel());
             shop.Show();
-            TestGame.Run("click IAPShopUI/container/panel/premiumButton", "wait 1");
+            EngineLoop.Run(1);
+            TestGame.Run("click IAPShopUI/panel/premiumButton", "wait 1");
         }
         finally { UnityPurchasing.PurchaseApprover = null; }
         Assert.Equal(PaymentModel.Premium, data.ApplicationData.GetPaymentModel());

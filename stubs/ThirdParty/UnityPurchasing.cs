@@ -52,8 +52,11 @@ namespace UnityEngine.Purchasing
         internal Product(ProductDefinition pDefinition)
         {
             definition = pDefinition;
-            metadata = new ProductMetadata("$2.99", pDefinition.id.Replace('_', ' '));
+            metadata = new ProductMetadata(_prices.TryGetValue(pDefinition.id, out string price) ? price : "$0.99", pDefinition.id.Replace('_', ' '));
         }
+
+        // The store's catalog: each product the game adds has its own price.
+        private static readonly Dictionary<string, string> _prices = new Dictionary<string, string> { { "premium", "$4.99" }, { "remove_ads", "$2.99" }, { "rare_items", "$1.99" } };
     }
 
     public class ProductCollection

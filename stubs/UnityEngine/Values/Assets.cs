@@ -140,6 +140,7 @@ namespace UnityEngine
         {
             string key = type.Name + ":" + name;
             if (!_cache.TryGetValue(key, out Object obj)) { obj = (Object)Serial.New(type); obj.name = name; _cache[key] = obj; }
+            if (obj is Material material) material.shader ??= Shader.Find(name); // a material is named after its shader
             return obj;
         }
 

@@ -18,7 +18,7 @@ namespace UnityEngine
         {
             get
             {
-                string p = Environment.GetEnvironmentVariable("PLATFORM");
+                string p = Environment.GetEnvironmentVariable("UNITY_PLATFORM");
                 if (string.IsNullOrEmpty(p)) return RuntimePlatform.Android;
                 if (p.Equals("iOS", StringComparison.OrdinalIgnoreCase) || p.Equals("iPhone", StringComparison.OrdinalIgnoreCase)) return RuntimePlatform.IPhonePlayer;
                 return Enum.TryParse(p, true, out RuntimePlatform r) ? r : RuntimePlatform.Android;
