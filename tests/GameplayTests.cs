@@ -116,12 +116,15 @@ public class GameplayTests
         TestGame.Run("wait 10");
     }
 
-    // A block of pLetter put into the stream beside the running character: pAhead along its heading, pFront towards the rows.
-    private static CollisionType Hit(string pLetter, float pAhead, float pFront)
+    // A block of pLetter put into the stream beside the running character: pAhead along its heading, pFront towards the rows;
+    // pOffTheWall: just as it has bounced off a wall.
+    private static CollisionType Hit(string pLetter, float pAhead, float pFront, bool pOffTheWall = false)
     {
         StartAtLevel(0);
         TestGame.Run("wait 6");
         SelletecMain selletec = Find<SelletecMain>();
+        SelletecMovement movement = selletec.Movement;
+        for (int i = 0; i < 600 && pOffTheWall && !(movement.PlayerDirection == 1 ? movement.IsCloseToLeftWall(0.4f) : movement.IsCloseToRightWall(0.4f)); i++) EngineLoop.Step();
         Row row = Find<LevelBuilder>().BlockBuilder.ActiveRows.OrderBy(r => Mathf.Abs(r.transform.position.z - selletec.transform.position.z)).First();
         Block block = Find<BlockPool>().GetBlock(pLetter);
         block.transform.SetParent(row.transform);
@@ -144,6 +147,8 @@ public class GameplayTests
         Assert.Equal(CollisionType.DeathSide, Hit("x", 1.2f, 0));
         Assert.Equal(CollisionType.DeathFront, Hit("x", 0, 1.2f));
         Assert.Equal(CollisionType.PassThrough, Hit("g", 0, 1.2f));
+        Assert.Equal(CollisionType.DeathSqueeze, Hit("m", 1.4f, 0, true));
+        Assert.Equal(CollisionType.Side, Hit("b", 1.4f, 0, true));
     }
 
     private static (GameEngine, GameData) Rig()
