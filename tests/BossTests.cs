@@ -36,6 +36,9 @@ public class BossTests
         Animator head = boss.Body.Head.GetComponentInChildren<Animator>();
         int summons = 0;
         var parts = new List<int> { boss.Body.PartsLeft };
+        var exploded = new List<string>();
+        FieldInfo bottomPart = typeof(BossBody).GetField("_bottomPart", BindingFlags.NonPublic | BindingFlags.Instance);
+        string bottom = ((BossPart)bottomPart.GetValue(boss.Body)).name;
         var moves = new HashSet<float>();
         boss.Summoner.OnSummonBlocks += (pBlocks, pDuration) => summons++;
         bool dead = false;
@@ -44,10 +47,16 @@ public class BossTests
         {
             TestGame.Run("wait 0.1");
             moves.Add(System.MathF.Round(boss.Movement.transform.localPosition.x));
-            if (parts.Last() != boss.Body.PartsLeft) parts.Add(boss.Body.PartsLeft);
+            if (parts.Last() != boss.Body.PartsLeft)
+            {
+                parts.Add(boss.Body.PartsLeft);
+                exploded.Add(bottom);
+            }
+            if (bottomPart.GetValue(boss.Body) is BossPart part) bottom = part.name;
         }
         Assert.True(dead);
         Assert.Equal(Enumerable.Range(0, parts[0] + 1).Reverse(), parts);
+        Assert.Equal(new[] { "Part0", "Part1", "Part2" }, exploded);
         Assert.True(summons > 0 && moves.Count > 1);
         Assert.True(head.GetBool("Dead"));
         Assert.Contains(3, PlayerPrefsElite.GetIntArray("helmet_id"));
@@ -102,30 +111,5 @@ public class BossTests
         Assert.InRange(general.Count(a => a == config.Actions[0].Action), 180, 300);
         move.SetValue(boss.Movement, BossMove.Selletec);
         Assert.All(Draw(2, 12, -1f), a => Assert.Same(config.ReturnAction, a));
-    }
-
-    [Fact]
-    public void SideHitsExplodeTheBottomPartOneByOneAndTheLastKillsTheBoss()
-    {
-        TestGame.Reset();
-        BossMain boss = Object.Instantiate(Config().BossPrefab);
-        Scenes.Fill(boss.gameObject);
-        boss.Init(null);
-        int deaths = 0;
-        boss.OnDeath += () => deaths++;
-        boss.HandleCollision(CollisionType.None);
-        Assert.Equal(3, boss.Body.PartsLeft);
-        var exploded = new List<string>();
-        for (int left = 2; left >= 0; left--)
-        {
-            BossPart bottom = (BossPart)typeof(BossBody).GetField("_bottomPart", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(boss.Body);
-            boss.HandleCollision(CollisionType.Side);
-            EngineLoop.Step();
-            exploded.Add(bottom.name);
-            Assert.Equal(left, boss.Body.PartsLeft);
-            Assert.Equal(left == 0 ? 1 : 0, deaths);
-        }
-        Assert.Equal(new[] { "Part0", "Part1", "Part2" }, exploded);
-        Assert.True(boss.Body.Head.GetComponentInChildren<Animator>().GetBool("Dead"));
     }
 }

@@ -135,17 +135,6 @@ public class CustomizeTests
     }
 
     [Fact]
-    public void TheLootButtonStoresThreeBoxesAndRaisesTheGoldLevel()
-    {
-        Start();
-        Object.FindObjectOfType<GameOverUI>().GoldbarPanel.OnLootbuttonClicked();
-        EngineLoop.Run(1);
-        Assert.Equal(ApplicationState.Loot, _state);
-        Assert.Equal(2, Data.GoldData.GetGoldLevel());
-        Assert.Equal(3, Data.AssetsData.GetCurrentLootBoxes().Count);
-    }
-
-    [Fact]
     public void CategoriesListUnlockedItemsFirstNewestFirstAndTheEmptyItemFirstOfAll()
     {
         Start();

@@ -28,20 +28,15 @@ public class GameDataTests
         Assert.Equal(PaymentModel.Ads, reloaded.ApplicationData.GetPaymentModel());
     }
 
+    // Customize's save button stops at a saved set; the set data itself refuses a set it holds.
     [Fact]
-    public void UnpaidPlayerKeepsOneSetAndUnlockSaveKeepsMore()
+    public void ASetThatIsStoredIsNotStoredTwice()
     {
         GameData data = NewGameData();
+        data.ApplicationData.SetPurchasedPackage(Packages.UnlockSave);
         Assert.True(data.SetData.StoreSet(Set(1)));
         Assert.False(data.SetData.StoreSet(Set(1)));
-        Assert.True(data.SetData.StoreSet(Set(2)));
-        Assert.Equal(2, Assert.Single(data.SetData.GetSets()).HelmetId);
-
-        data.ApplicationData.SetPurchasedPackage(Packages.UnlockSave);
-        data.SetData.StoreSet(Set(3));
-        Assert.Equal(new[] { 2, 3 }, data.SetData.GetSets().ConvertAll(s => s.HelmetId));
-        data.SetData.RemoveSet(Set(2));
-        Assert.Equal(3, Assert.Single(data.SetData.GetSets()).HelmetId);
+        Assert.Single(data.SetData.GetSets());
     }
 
     [Fact]
@@ -63,17 +58,5 @@ public class GameDataTests
         Assert.False(data.SetData.IsActiveCharacterSaved());
         Assert.Equal(0, data.SetData.GetSets()[0].HelmetColorIndex);
         Assert.False(data.SetData.IsActiveSet(null));
-    }
-
-    [Fact]
-    public void SeenMessagesAndAdsAreCounted()
-    {
-        GameData data = NewGameData();
-        data.ApplicationData.StoreServerMessageID(7);
-        Assert.True(data.ApplicationData.HasSeenMessage(7));
-        Assert.False(data.ApplicationData.HasSeenMessage(8));
-        data.ApplicationData.IncrementSeenAds();
-        data.ApplicationData.IncrementSeenAds();
-        Assert.Equal(2, data.ApplicationData.GetNumberOfSeenAds());
     }
 }

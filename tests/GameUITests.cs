@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using DarkTonic.MasterAudio;
 using UnityEngine;
@@ -38,13 +39,18 @@ public class GameUITests
         Play(0);
         foreach (string pause in new[] { "click pauseButton", "key Escape", "background" })
         {
-            TestGame.Run(pause);
-            Assert.True(Time.timeScale == 0 && MasterAudio.PlaylistsPaused);
-            Assert.DoesNotContain("pauseButton", Program.Show());
-            TestGame.Run("wait 1", pause == "key Escape" ? "key Escape" : "click resumeButton");
-            Assert.True(Time.timeScale == 1 && !MasterAudio.PlaylistsPaused);
+            Assert.DoesNotContain("resumeButton", Program.Show());
+            TestGame.Run(pause, "wait 1");
+            // Time stops and the pause menu comes up all the same.
+            Assert.True(Time.timeScale == 0 && MasterAudio.PlaylistsPaused && GameplayTests.Loop().CurrentState == GameLoopState.Paused);
+            string screen = Program.Show();
+            Assert.Contains("resumeButton", screen);
+            Assert.DoesNotContain("pauseButton", screen);
+            TestGame.Run(pause == "key Escape" ? "key Escape" : pause == "background" ? "foreground" : "wait 0", "click resumeButton", "wait 1");
+            Assert.True(Time.timeScale == 1 && !MasterAudio.PlaylistsPaused && GameplayTests.Loop().CurrentState == GameLoopState.Gameplay);
+            Assert.DoesNotContain("resumeButton", Program.Show());
         }
-        TestGame.Run("click pauseButton", "click optionsButton");
+        TestGame.Run("click pauseButton", "wait 1", "click optionsButton");
         Assert.True(Find<SettingsUI>().IsActive);
     }
 
@@ -52,9 +58,13 @@ public class GameUITests
     public void J8_DeathLeadsToTheOutroPopupWhoseUnderstandButtonEndsItForGood()
     {
         Play(0, 0, false);
+        var states = new List<GameLoopState>();
+        GameplayTests.Loop().OnChangedState += (pOld, pNew) => states.Add(pNew);
         TestGame.Run("wait 25");
+        Assert.Equal(new[] { GameLoopState.Outro, GameLoopState.OutroTutorial }, states.GetRange(states.Count - 2, 2));
         Assert.True(Find<TutorialPopupUI>().IsActive);
         TestGame.Run("click understandButton", "wait 5");
+        Assert.Equal(GameLoopState.GameOver, GameplayTests.Loop().CurrentState);
         Assert.True(new ApplicationData().HasDiscardedTutorial());
         Assert.Contains("currentLevelText=\"Level 1\"", Program.Show());
         GoldData gold = new GoldData();
@@ -70,9 +80,12 @@ public class GameUITests
         GameplayTests.BeatTheBoss();
         Assert.NotNull(Find<EndlessModePopup>());
         Assert.Equal(0, Time.timeScale);
+        Assert.Equal(4, PlayerPrefs.GetInt("max_level"));
         TestGame.Run(pClose, "wait 1");
         Assert.Null(Find<EndlessModePopup>());
         Assert.True(Time.timeScale == 1 && Find<PauseUI>().IsActive);
+        TestGame.Run("wait 4");
+        Assert.Contains(Find<LevelBuilder>().BlockBuilder.ActiveRows.SelectMany(pRow => pRow.Blocks), pBlock => pBlock.BlockType != BlockType.Gate);
     }
 
     [Theory]
@@ -86,6 +99,7 @@ public class GameUITests
         TestGame.Run("wait 4", "click lootButton", "wait 1");
         Assert.Equal(pStateAfterLoot, state);
         Assert.Equal(pStateAfterLoot == ApplicationState.Loot ? 2 : 1, new GoldData().GetGoldLevel());
+        Assert.Equal(pStateAfterLoot == ApplicationState.Loot ? 3 : 0, Find<ApplicationStateManager>().GameData.AssetsData.GetCurrentLootBoxes().Count);
     }
 
     [Theory]

@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// A game session (J6–J9, J11) as the start program joins it, and the rules it rests on.
+// A game session (J6, J7) as the start program joins it, and the rules it rests on.
 public class GameplayTests
 {
     private static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
@@ -61,49 +61,6 @@ public class GameplayTests
         Assert.Null(selletec.Powerup.ActivePowerup);
         Assert.Equal(0.5f, selletec.Size.CollisionRadius);
         Assert.Equal(Vector3.one, model.localScale);
-    }
-
-    [Fact]
-    public void ADeathLeadsThroughTheOutroAndItsTutorialPopupToGameOver()
-    {
-        StartAtLevel(1);
-        var states = new List<GameLoopState>();
-        Loop().OnChangedState += (pOld, pNew) => states.Add(pNew);
-        TestGame.Run("wait 15");
-        Assert.Equal(new[] { GameLoopState.Outro, GameLoopState.OutroTutorial }, states.GetRange(states.Count - 2, 2));
-        TestGame.Run("click understandButton", "wait 2");
-        Assert.Equal(GameLoopState.GameOver, Loop().CurrentState);
-        Assert.Contains("currentLevelText=\"Level 1\"", Program.Show());
-        Assert.Equal(1, PlayerPrefs.GetInt("discarded_tutorial"));
-    }
-
-    [Fact]
-    public void PauseButtonEscapeAndBackgroundStopTimeAndMusicUntilResumed()
-    {
-        StartAtLevel(0);
-        TestGame.Run("wait 6");
-        foreach (string pause in new[] { "click pauseButton", "key Escape", "background" })
-        {
-            TestGame.Run(pause);
-            Assert.Equal(0f, Time.timeScale);
-            Assert.Equal(GameLoopState.Paused, Loop().CurrentState);
-            Assert.True(DarkTonic.MasterAudio.MasterAudio.PlaylistsPaused);
-            TestGame.Run(pause == "background" ? "foreground" : "wait 0", "wait 1", "click resumeButton");
-            Assert.Equal(1f, Time.timeScale);
-            Assert.Equal(GameLoopState.Gameplay, Loop().CurrentState);
-            Assert.False(DarkTonic.MasterAudio.MasterAudio.PlaylistsPaused);
-        }
-    }
-
-    [Fact]
-    public void FinishingTheLastLevelShowsTheEndlessPopupThenEndlessRows()
-    {
-        StartAtLevel(3);
-        BeatTheBoss();
-        Assert.Equal(4, PlayerPrefs.GetInt("max_level"));
-        Assert.Equal(0f, Time.timeScale);
-        TestGame.Run("key Escape", "wait 1");
-        Assert.Equal(1f, Time.timeScale);
     }
 
     // The last level is the boss level (J10): side hits once the boss's intro is over, then the slow motion and the next gate.

@@ -140,26 +140,21 @@ public class MenuTests
             Assert.Equal(0, Time.timeScale);
             TestGame.Run("key Escape");
             Assert.Equal(1, Time.timeScale);
+
+            // The next run starts with the settings the player left.
+            MasterAudio.UnmuteAllPlaylists();
+            MasterAudio.UnmuteBus("SFX");
+            Analytics.enabled = false;
+            Tapdaq.AdManager.InitWithConsent(false);
+            Relaunch();
+            Assert.True(MasterAudio.PlaylistsMuted);
+            Assert.Contains("SFX", MasterAudio.MutedBuses);
+            Assert.True(Analytics.enabled);
+            Assert.True(Tapdaq.AdManager.ConsentGiven);
         }
         finally
         {
             I2.Loc.LocalizationManager.CurrentLanguageCode = "en";
         }
-    }
-
-    [Fact]
-    public void SoundAndConsentSettingsPersistIntoTheNextRun()
-    {
-        TestGame.Start();
-        TestGame.Run("click ChangeSettingsButton", "wait 1", "tap analyticsToggle", "click backButton", "tap musicToggle", "tap sfxToggle");
-        MasterAudio.UnmuteAllPlaylists();
-        MasterAudio.UnmuteBus("SFX");
-        Analytics.enabled = false;
-        Tapdaq.AdManager.InitWithConsent(true);
-        Relaunch();
-        Assert.True(MasterAudio.PlaylistsMuted);
-        Assert.Contains("SFX", MasterAudio.MutedBuses);
-        Assert.True(Analytics.enabled);
-        Assert.False(Tapdaq.AdManager.ConsentGiven);
     }
 }

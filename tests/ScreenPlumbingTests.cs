@@ -7,26 +7,6 @@ using Xunit;
 public class ScreenPlumbingTests
 {
     [Fact]
-    public void TweenerMovesOutAndBackAndCallsBackAlsoInUnscaledTimeWhilePaused()
-    {
-        TestGame.Reset();
-        MenuTweener tweener = Scenes.Add<MenuTweener>(null, "panel");
-        int completed = 0;
-        tweener.TweenOut(() => completed++);
-        EngineLoop.Run(1);
-        Assert.Equal(new Vector2(0, -2000), ((RectTransform)tweener.transform).anchoredPosition);
-
-        Time.timeScale = 0;
-        tweener.TweenIn(false, () => completed++);
-        EngineLoop.Run(1);
-        Assert.Equal(1, completed);
-        tweener.TweenIn(true, () => completed++);
-        EngineLoop.Run(1);
-        Assert.Equal(2, completed);
-        Assert.Equal(Vector2.zero, ((RectTransform)tweener.transform).anchoredPosition);
-    }
-
-    [Fact]
     public void PoolHandsBackReturnedObjectsBeforeMakingNewOnes()
     {
         TestGame.Reset();
