@@ -46,7 +46,8 @@ public class GameUITests
             string screen = Program.Show();
             Assert.Contains("resumeButton", screen);
             Assert.DoesNotContain("pauseButton", screen);
-            TestGame.Run(pause == "key Escape" ? "key Escape" : pause == "background" ? "foreground" : "wait 0", "click resumeButton", "wait 1");
+            if (pause == "background") TestGame.Run("foreground");
+            TestGame.Run(pause == "key Escape" ? "key Escape" : "click resumeButton", "wait 1");
             Assert.True(Time.timeScale == 1 && !MasterAudio.PlaylistsPaused && GameplayTests.Loop().CurrentState == GameLoopState.Gameplay);
             Assert.DoesNotContain("resumeButton", Program.Show());
         }

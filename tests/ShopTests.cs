@@ -43,7 +43,7 @@ public class ShopTests
         return null;
     }
 
-    // The in-house ad's own button (the ad is a root object, so the start's click can't name it by path).
+    // The in-house ad's own button, pressed at once, before the ad's panels have come in.
     private static void ClickAd(string pButton)
     {
         Find<MidavikAd>().transform.Find(pButton).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();

@@ -52,7 +52,7 @@ namespace UnityEngine.Purchasing
         internal Product(ProductDefinition pDefinition)
         {
             definition = pDefinition;
-            metadata = new ProductMetadata(_prices.TryGetValue(pDefinition.id, out string price) ? price : "$0.99", pDefinition.id.Replace('_', ' '));
+            metadata = new ProductMetadata(_prices[pDefinition.id], pDefinition.id.Replace('_', ' '));
         }
 
         // The store's catalog: each product the game adds has its own price.

@@ -139,8 +139,13 @@ namespace UnityEngine
         internal static Object Placeholder(Type type, string name)
         {
             string key = type.Name + ":" + name;
-            if (!_cache.TryGetValue(key, out Object obj)) { obj = (Object)Serial.New(type); obj.name = name; _cache[key] = obj; }
-            if (obj is Material material) material.shader ??= Shader.Find(name); // a material is named after its shader
+            if (!_cache.TryGetValue(key, out Object obj))
+            {
+                obj = (Object)Serial.New(type);
+                obj.name = name;
+                if (obj is Material material) material.shader = Shader.Find(name); // a material is named after its shader
+                _cache[key] = obj;
+            }
             return obj;
         }
 
