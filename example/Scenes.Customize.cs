@@ -25,7 +25,10 @@ public static partial class Scenes
         GameObject itemEntry = Prefab<ItemViewEntry>("ItemEntry").gameObject;
         HelmetCategoryView helmets = ItemView<HelmetCategoryView>(content, "HelmetView", itemEntry, colorPicker, "helmetsTab", "attachmentsTab");
         FaceCategoryView faces = ItemView<FaceCategoryView>(content, "FaceView", itemEntry, colorPicker, "skinTab", "eyesTab", "noseTab", "mouthTab");
-        Set(faces, "_faceColorPool", Pool(faces.transform, Prefab<FaceColorEntry>("SkinEntry").gameObject));
+        FaceColorEntry skinEntry = Prefab<FaceColorEntry>("SkinEntry");
+        Transform faceModel = Add<RectTransform>(skinEntry.transform, "faceModel");
+        Set(Add<MeshRenderer>(faceModel, "Selletec_Head"), "sharedMaterials", new[] { Asset<Material>("Custom/MatcapComp") });
+        Set(faces, "_faceColorPool", Pool(faces.transform, Set(skinEntry, "_faceModel", faceModel).gameObject));
 
         SetsCatecoryView sets = Add<SetsCatecoryView>(content, "SetsView");
         ScrollRect setScroll = Add<ScrollRect>(sets.transform, "scrollRect");
@@ -43,13 +46,14 @@ public static partial class Scenes
 
         RadioButtonGroup categories = Radio(rightPanel.transform, "categoryTabs", "helmetTab", "faceTab", "setsTab", "giftTab");
         Transform giftAmount = Add<Transform>(categories.transform.GetChild(3), "giftAmount");
+        Transform buttons = Add<MenuTweener>(container, "bottomButtons").transform;
         Set(ui, "_container", container, "_scrollContent", content, "_leftPanelTweener", leftPanel, "_rightPanelTweener", rightPanel,
             "_helmetCategoryView", helmets, "_faceCategoryView", faces, "_setCategoryView", sets, "_giftCategoryView", gift, "_colorPickerView", colorPicker,
             "_categoryRadioButtonGroup", categories, "_playButton", Add<Button>(rightPanel.transform, "playButton"),
             "_giftAmountGO", giftAmount.gameObject, "_giftAmountText", Add<Text>(giftAmount, "giftAmountText"),
-            "_fullscreenIconToggleButton", Add<IconToggleButton>(container, "fullscreenButton"),
-            "_photoButton", OwnButton(Add<PhotoButton>(container, "photoButton")), "_randomButton", OwnButton(Add<RandomSetButton>(container, "randomButton")),
-            "_saveButton", OwnButton(Add<SaveSetButton>(container, "saveButton")), "_rateButton", OwnButton(Add<RateButton>(container, "rateButton")));
+            "_buttonTweeners", new[] { buttons.GetComponent<MenuTweener>() }, "_fullscreenIconToggleButton", Add<IconToggleButton>(buttons, "fullscreenButton"),
+            "_photoButton", OwnButton(Add<PhotoButton>(buttons, "photoButton")), "_randomButton", OwnButton(Add<RandomSetButton>(buttons, "randomButton")),
+            "_saveButton", OwnButton(Add<SaveSetButton>(buttons, "saveButton")), "_rateButton", OwnButton(Add<RateButton>(buttons, "rateButton")));
     }
 
     private static T ItemView<T>(Transform pParent, string pName, GameObject pEntry, ColorPickerView pColors, params string[] pTabs) where T : ItemCategoryView

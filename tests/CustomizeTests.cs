@@ -50,6 +50,8 @@ public class CustomizeTests
         TestGame.Run("click colorWheel");
         Click<ColorViewEntry>(e => e.ColorIndex == 2);
         TestGame.Run("click faceTab");
+        Assert.Equal(Scenes.Asset<CharacterCustomizationColors>("SkinAndNoseColors").Colors, Object.FindObjectsOfType<FaceColorEntry>().Where(e => e.gameObject.activeInHierarchy)
+            .OrderBy(e => e.ColorIndex).Select(e => e.GetComponentInChildren<MeshRenderer>().materials[0].GetColor("_DiffuseColor")));
         Click<FaceColorEntry>(e => e.ColorIndex == 1);
         Assert.Equal(ApplicationState.Customize, _state);
         CharacterCustomizationSet active = Data.SetData.GetActiveSet();
@@ -63,6 +65,11 @@ public class CustomizeTests
         Click<ItemViewEntry>(e => e.CurrentItem != null && e.CurrentItem.Id == 1);
         TestGame.Run("click saveButton", "wait 1");
         Assert.Equal(1, Assert.Single(Data.SetData.GetSets()).HelmetId);
+        string[] bottomButtons = { "fullscreenButton", "photoButton", "randomButton", "saveButton", "rateButton" };
+        TestGame.Run("click unlockSavesButton", "wait 1");
+        Assert.Empty(bottomButtons.Where(Program.Show().Contains));
+        TestGame.Run("click IAPShopUI/panel/closeButton", "wait 1");
+        Assert.All(bottomButtons, b => Assert.Contains(b, Program.Show()));
 
         TestGame.Run("click fullscreenButton", "wait 1");
         Assert.True(Live("cameraFullscreen") != null && Live("scrollContent") == null);
@@ -71,7 +78,9 @@ public class CustomizeTests
 
         string shot = Path.Combine(Application.persistentDataPath, "screenshot.png");
         File.Delete(shot);
-        TestGame.Run("click photoButton", "wait 3");
+        TestGame.Run("click photoButton", "wait 1");
+        Assert.Empty(bottomButtons.Where(Program.Show().Contains));
+        TestGame.Run("wait 2");
         Assert.True(File.Exists(shot));
         Assert.True(Live("scrollContent") != null);
 
