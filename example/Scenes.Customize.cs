@@ -26,9 +26,7 @@ public static partial class Scenes
         HelmetCategoryView helmets = ItemView<HelmetCategoryView>(content, "HelmetView", itemEntry, colorPicker, "helmetsTab", "attachmentsTab");
         FaceCategoryView faces = ItemView<FaceCategoryView>(content, "FaceView", itemEntry, colorPicker, "skinTab", "eyesTab", "noseTab", "mouthTab");
         FaceColorEntry skinEntry = Prefab<FaceColorEntry>("SkinEntry");
-        Transform faceModel = Add<RectTransform>(skinEntry.transform, "faceModel");
-        Set(Add<MeshRenderer>(faceModel, "Selletec_Head"), "sharedMaterials", new[] { Asset<Material>("Custom/MatcapComp") });
-        Set(faces, "_faceColorPool", Pool(faces.transform, Set(skinEntry, "_faceModel", faceModel).gameObject));
+        Set(faces, "_faceColorPool", Pool(faces.transform, Set(skinEntry, "_faceModel", Head(Add<RectTransform>(skinEntry.transform, "faceModel"))).gameObject));
 
         SetsCatecoryView sets = Add<SetsCatecoryView>(content, "SetsView");
         ScrollRect setScroll = Add<ScrollRect>(sets.transform, "scrollRect");
@@ -46,14 +44,14 @@ public static partial class Scenes
 
         RadioButtonGroup categories = Radio(rightPanel.transform, "categoryTabs", "helmetTab", "faceTab", "setsTab", "giftTab");
         Transform giftAmount = Add<Transform>(categories.transform.GetChild(3), "giftAmount");
-        Transform buttons = Add<MenuTweener>(container, "bottomButtons").transform;
+        MenuTweener buttons = Add<MenuTweener>(container, "bottomButtons");
         Set(ui, "_container", container, "_scrollContent", content, "_leftPanelTweener", leftPanel, "_rightPanelTweener", rightPanel,
             "_helmetCategoryView", helmets, "_faceCategoryView", faces, "_setCategoryView", sets, "_giftCategoryView", gift, "_colorPickerView", colorPicker,
             "_categoryRadioButtonGroup", categories, "_playButton", Add<Button>(rightPanel.transform, "playButton"),
             "_giftAmountGO", giftAmount.gameObject, "_giftAmountText", Add<Text>(giftAmount, "giftAmountText"),
-            "_buttonTweeners", new[] { buttons.GetComponent<MenuTweener>() }, "_fullscreenIconToggleButton", Add<IconToggleButton>(buttons, "fullscreenButton"),
-            "_photoButton", OwnButton(Add<PhotoButton>(buttons, "photoButton")), "_randomButton", OwnButton(Add<RandomSetButton>(buttons, "randomButton")),
-            "_saveButton", OwnButton(Add<SaveSetButton>(buttons, "saveButton")), "_rateButton", OwnButton(Add<RateButton>(buttons, "rateButton")));
+            "_buttonTweeners", new[] { buttons }, "_fullscreenIconToggleButton", Add<IconToggleButton>(buttons.transform, "fullscreenButton"),
+            "_photoButton", OwnButton(Add<PhotoButton>(buttons.transform, "photoButton")), "_randomButton", OwnButton(Add<RandomSetButton>(buttons.transform, "randomButton")),
+            "_saveButton", OwnButton(Add<SaveSetButton>(buttons.transform, "saveButton")), "_rateButton", OwnButton(Add<RateButton>(buttons.transform, "rateButton")));
     }
 
     private static T ItemView<T>(Transform pParent, string pName, GameObject pEntry, ColorPickerView pColors, params string[] pTabs) where T : ItemCategoryView
@@ -86,14 +84,19 @@ public static partial class Scenes
     private static SelletecVisual Visual(SelletecVisual pVisual, Transform pModel = null)
     {
         pModel = pModel ?? pVisual.transform;
-        Transform eyes = Add<Transform>(pModel, "eyesParent");
-        Set(Add<MeshRenderer>(eyes, "Selletec_Head"), "sharedMaterials", new[] { Asset<Material>("Custom/MatcapComp") });
-        return Set(pVisual, "_helmetParent", Add<Transform>(pModel, "helmetParent"), "_eyesParent", eyes,
+        return Set(pVisual, "_helmetParent", Add<Transform>(pModel, "helmetParent"), "_eyesParent", Head(Add<Transform>(pModel, "eyesParent")),
             "_noseParent", Add<Transform>(pModel, "noseParent"), "_mouthParent", Add<Transform>(pModel, "mouthParent"),
         "_allHelmets", Asset<CharacterCustomizationItems>("AllHelmets"), "_allHelmetAttachments", Asset<CharacterCustomizationItems>("AllHelmetAttachments"),
         "_allEyes", Asset<CharacterCustomizationItems>("AllEyes"), "_allNoses", Asset<CharacterCustomizationItems>("AllNoses"),
         "_allMouths", Asset<CharacterCustomizationItems>("AllMouths"), "_defaultSet", Asset<CharacterCustomizationItems>("DefaultSet"),
         "_itemColors", Asset<CharacterCustomizationColors>("ItemColors"), "_skinAndNose", Asset<CharacterCustomizationColors>("SkinAndNoseColors"));
+    }
+
+    // The plainest head under pParent: a renderer named as a head, with the material a head colour goes to.
+    private static T Head<T>(T pParent) where T : Transform
+    {
+        Set(Add<MeshRenderer>(pParent, "Selletec_Head"), "sharedMaterials", new[] { Asset<Material>("Custom/MatcapComp") });
+        return pParent;
     }
 
     private static CustomizeState BuildCustomizeState(Transform pRoot)

@@ -135,7 +135,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup => (float)_real;
         public static float timeSinceLevelLoad => (float)_sinceLoad;
-
         public static int frameCount { get; private set; }
 
         internal static void Advance()
