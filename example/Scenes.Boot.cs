@@ -28,7 +28,7 @@ public static partial class Scenes
             "_uiScenes", UIScenes, "_premiumPopupScene", "PremiumPopUpUI", "_freeInsalePopupScene", "FreeInsaleUI");
         CDPRCheck cdprCheck = sceneLoader.gameObject.AddComponent<CDPRCheck>();
         cdprCheck.PrivacySettingsPopupPrefab = PrivacyPopupPrefab();
-        cdprCheck.Container = pRoot;
+        cdprCheck.Container = Add<RectTransform>(pRoot, "Container");
 
         MenuTweener loadScreen = Set(Add<MenuTweener>(Add<Transform>(pRoot, "LoadScreen"), "loadScreen"), "_startIn", true);
         Set(Add<ApplicationStateManager>(pRoot),

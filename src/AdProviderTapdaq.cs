@@ -84,6 +84,7 @@ public class AdProviderTapdaq : AdProvider
         Debug.Log("Showing video ad");
         AdManager.LoadVideo("default");
         if (Application.platform == RuntimePlatform.Android) {
+            StopVideoAdTimeout();
             _videoAdTimeoutRoutine = StartCoroutine(VideoAdTimeoutRoutine());
         }
     }
@@ -93,6 +94,7 @@ public class AdProviderTapdaq : AdProvider
         Debug.Log("Showing rewarded video ad");
         AdManager.LoadRewardedVideo("default");
         if (Application.platform == RuntimePlatform.Android) {
+            StopVideoAdTimeout();
             _videoAdTimeoutRoutine = StartCoroutine(VideoAdTimeoutRoutine());
         }
     }

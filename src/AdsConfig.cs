@@ -64,14 +64,14 @@ public class AdsConfig : ScriptableObject
         int adCount = 0;
         int sum = 0;
         // The integer overload of Random.Range excludes its upper bound, so rand runs from 0 to
-        // weightsSum inclusive. The first ad whose running total reaches rand wins: weights 10 and
-        // 30 give a sum of 40, so rand 0 to 10 picks the first ad and 11 to 40 the second. The
+        // weightsSum - 1. The first ad whose running total passes rand wins: weights 10 and
+        // 30 give a sum of 40, so rand 0 to 9 picks the first ad and 10 to 39 the second. The
         // last running total equals weightsSum, so the loop always breaks on a valid index.
-        double rand = UnityEngine.Random.Range(0, weightsSum + 1);
+        double rand = UnityEngine.Random.Range(0, weightsSum);
         for (adCount = 0; adCount < adWeights.Count; ++ adCount)
         {
             sum += adWeights[adCount];
-            if (sum >= rand)
+            if (sum > rand)
             {
                 break;
             }

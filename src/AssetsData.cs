@@ -351,13 +351,13 @@ public class AssetsData
 		List<int> ids = new List<int>();
 		foreach (CharacterCustomizationItem entry in pItems.Entries)
 		{
+			if (entry == null)
+			{
+				Debug.LogError("Empty entry in item list");
+				continue;
+			}
 			foreach (int id in ids)
 			{
-				if (entry == null)
-                {
-					Debug.LogError("Empty entry in item list");
-					continue;
-				}
 				if (entry.Id==id)
                 {
 					CharacterCustomizationItem conflictingItem = pItems.GetEntry(id);
@@ -558,6 +558,7 @@ public class AssetsData
 			PlayerPrefsElite.DeleteKey(key_type);
 			PlayerPrefsElite.DeleteKey(key_id);
 		}
+		PlayerPrefsElite.DeleteKey(KEY_CURRENT_LOOT_BOXES);
 	}
 
 	private CharacterCustomizationItem _highligtedItem;

@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 [RequireComponent(typeof(Button))]
-public class BetterButton : MonoBehaviour, IPointerDownHandler {
+public class BetterButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandler {
     public Action OnButtonDown;
 
     private bool _downThisFrame;
@@ -21,6 +21,11 @@ public class BetterButton : MonoBehaviour, IPointerDownHandler {
 
         _buttonDown = true;
         _downThisFrame = true;
+    }
+
+    public void OnPointerUp(PointerEventData eventData) {
+        _buttonDown = false;
+        _upThisFrame = true;
     }
 
     private void LateUpdate() {

@@ -7,6 +7,7 @@ public class BlockModifier : MonoBehaviour
 
     Vector2 _speedModifier = Vector2.one;
     float _rotation = 1f;
+    Coroutine _disableTimer;
 
     public Vector2 SpeedModifier
     {
@@ -43,7 +44,11 @@ public class BlockModifier : MonoBehaviour
                 _speedModifier -= pBlock.ModConf.Speed;
             }
             _rotation = pBlock.ModConf.Rotation;
-            StartCoroutine(DisableModifierTimer(pBlock.ModConf.Duration));
+            if (_disableTimer != null)
+            {
+                StopCoroutine(_disableTimer);
+            }
+            _disableTimer = StartCoroutine(DisableModifierTimer(pBlock.ModConf.Duration));
         }
     }
 

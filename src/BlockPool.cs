@@ -45,6 +45,7 @@ public class BlockPool : MonoBehaviour
 
 			if (_pools.ContainsKey (block.Letter)) {
 				Debug.LogError ("Block letter already exist: " + block.Letter + ". BLock name: " + block.name);
+				continue;
 			}
 
 			_pools.Add (block.Letter, pool);

@@ -43,9 +43,9 @@ public class BossAI : MonoBehaviour
     }
 
     /// <summary>
-    /// Weighted pick: rand is drawn from 0 to weightSum inclusive, and the first action whose
-    /// running total reaches it wins. Example: weights 10, 30 and 60 give a sum of 100; rand 25
-    /// passes 10, then meets 40, so index 1 is chosen.
+    /// Weighted pick: rand is drawn from 0 to weightSum - 1, and the first action whose
+    /// running total passes it wins. Example: weights 10, 30 and 60 give a sum of 100; rand 25
+    /// passes 10, then 40 passes it, so index 1 is chosen.
     /// </summary>
     private BossActionConfig GetRandomAction(List<BossActionWeight> pActions)
     {
@@ -65,11 +65,11 @@ public class BossAI : MonoBehaviour
         int i = 0;
 
         int accumulatedWeight = 0;
-        int rand = Random.Range(0, weightSum + 1);
+        int rand = Random.Range(0, weightSum);
         for (i = 0; i < Weights.Count; i++)
         {
             accumulatedWeight += Weights[i];
-            if (accumulatedWeight >= rand)
+            if (accumulatedWeight > rand)
             {
                 break;
             }

@@ -57,6 +57,7 @@ public class BossMain : MonoBehaviour
         if (_currentAction == null)
         {
             Debug.LogError("Got no boss action");
+            return;
         }
 
         _movement.PerformAction(_currentAction);

@@ -139,6 +139,6 @@ public class BossMovement : MonoBehaviour
 
    internal void HandleDeath()
    {
-	   LeanTween.cancelAll(true);
+	   LeanTween.cancel(gameObject, true);
    }
 }

@@ -26,6 +26,11 @@ public class CDPRCheck : MonoBehaviour {
         RemoteSettings.Updated += RemoteSettingsUpdated;
     }
 
+    private void OnDestroy()
+    {
+        RemoteSettings.Updated -= RemoteSettingsUpdated;
+    }
+
     private void RemoteSettingsUpdated()
     {
         Debug.Log("CDPR: Remote Settings Updated");
@@ -80,7 +85,7 @@ public class CDPRCheck : MonoBehaviour {
     private void CreatePopup()
     {
         SettingsUI settingsUI = FindObjectOfType<SettingsUI>();
-        _popup = Instantiate(PrivacySettingsPopupPrefab);
+        _popup = Instantiate(PrivacySettingsPopupPrefab, Container);
         PrivacySettingsPopup popupScript = _popup.GetComponent<PrivacySettingsPopup>();
         _popup.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
         _popup.transform.SetAsLastSibling();

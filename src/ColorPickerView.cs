@@ -46,6 +46,7 @@ public class ColorPickerView : MonoBehaviour
             entry.SetSelected(newActiveColor == itemCounter);
             itemCounter++;
         }
+        _selectedEntry = newActiveColor;
     }
 
     private void HandleBackClicked()

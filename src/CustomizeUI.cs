@@ -419,6 +419,7 @@ public class CustomizeUI : CanvasUI
         if (_isFullscreen)
         {
             // Entering fullscreen
+            ApplicationEvents.instance.OnEscapePressed -= HandleEscapePressed;
             ApplicationEvents.instance.OnEscapePressed += HandleEscapePressed;
             _scrollContent.gameObject.SetActive(false);
             _leftPanelTweener.TweenOut();

@@ -49,6 +49,7 @@ public class EndlessModePopup : MonoBehaviour
         }
 
         ApplicationEvents.instance.OnEscapePressed -= HandleEscapePressed;
+        _endlessModeButton.onClick.RemoveListener(HandleEndlessModeButtonClicked);
 
         _endlessModeTweener.TweenOut(true, () => { OnFinished(); Destroy(gameObject); });
         _endlessModeBackgroundTweener.TweenOut(true);

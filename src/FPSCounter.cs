@@ -30,7 +30,7 @@ public class FPSCounter : MonoBehaviour
 
     private void UpdateCumulativeMovingAverageFPS(float newFPS)
     {
-        if (fpsList.Count > FramesToStore) fpsList.RemoveAt(0);
+        if (fpsList.Count >= FramesToStore) fpsList.RemoveAt(0);
 
         fpsList.Add(newFPS);
 

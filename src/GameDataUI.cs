@@ -162,9 +162,13 @@ public class GameDataUI : CanvasUI
 
         StartCoroutine(AnimateBackgroundSize());
 
-        foreach (ObjectiveEntryUI entry in _visibleObjectives)
+        foreach (ObjectiveEntryUI entry in _visibleObjectives.ToArray())
         {
             yield return new WaitForSeconds(0.2f);
+            if (!_visibleObjectives.Contains(entry))
+            {
+                continue;
+            }
             MasterAudio.PlaySound(_objectivesAppear);
             entry.ScaleUp();
         }

@@ -260,8 +260,8 @@ public class GameEngine : MonoBehaviour
 
 	private void UpdateSpeed()
 	{
-		_targetSpeed.y = _levelSpeed.y * _startSpeed.y * _selletecMain.Modifiers.SpeedModifier.y * _blockMod.SpeedModifier.y;
-		_targetSpeed.x = _levelSpeed.x * _startSpeed.x * _selletecMain.Modifiers.SpeedModifier.x * _blockMod.SpeedModifier.x;
+		_targetSpeed.y = _levelSpeed.y * _config.Speed.y * _selletecMain.Modifiers.SpeedModifier.y * _blockMod.SpeedModifier.y;
+		_targetSpeed.x = _levelSpeed.x * _config.Speed.x * _selletecMain.Modifiers.SpeedModifier.x * _blockMod.SpeedModifier.x;
 
 		CurrentSpeed = Vector2.Lerp(CurrentSpeed, _targetSpeed, 1.0f - Mathf.Pow(1.0f - _config.Friction / frameRateTarget, frameRateTarget * Time.deltaTime));
 		CurrentSpeed = Vector2.Min(CurrentSpeed, _config.MaxSpeed);

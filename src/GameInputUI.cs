@@ -31,6 +31,7 @@ public class GameInputUI : CanvasUI {
 
     void HandleLevelUnloaded(Level pLevel) {
         _currentLevel.OnBossStarted -= HandleBossStarted;
+        _currentLevel.OnBossComplete -= HandleBossComplete;
         _currentLevel = null;
     }
 

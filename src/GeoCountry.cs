@@ -19,5 +19,6 @@ public class GeoCountry : MonoBehaviour
             // Or retrieve results as binary data
             byte[] results = www.downloadHandler.data;
         }
+        www.Dispose();
     }
 }

@@ -128,7 +128,7 @@ public class GoldbarPanel : MonoBehaviour
         _noLootContainer.SetActive(true);
         string pText = I2.Loc.ScriptLocalization.Get("gameover.noloot");
         _noLootTypeWriter.TypeText(pText);
-        _menuTweener.TweenIn(HandleTweenNewDataComplete);
+        _menuTweener.TweenIn();
     }
 
     public void ShowWithExistingData()

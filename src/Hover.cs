@@ -10,6 +10,12 @@ public class Hover : MonoBehaviour
     [SerializeField] private Vector3 _axis;
 
     private float _hoverTimer;
+    private Vector3 _startPosition;
+
+    private void Awake()
+    {
+        _startPosition = transform.localPosition;
+    }
 
     private void Update()
     {
@@ -23,7 +29,6 @@ public class Hover : MonoBehaviour
         float curveProcessPercentage = _hoverCurve.Evaluate(processPercentage);
         float distance = curveProcessPercentage * _hoverDistance;
 
-        Vector3 pos = transform.localPosition;
-        transform.localPosition = _axis * distance;
+        transform.localPosition = _startPosition + _axis * distance;
     }
 }

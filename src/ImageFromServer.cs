@@ -11,6 +11,11 @@ public class ImageFromServer : MonoBehaviour
         RemoteSettings.Updated += new RemoteSettings.UpdatedEventHandler(OnRemoteSettingsUpdated);
     }
 
+    private void OnDestroy()
+    {
+        RemoteSettings.Updated -= new RemoteSettings.UpdatedEventHandler(OnRemoteSettingsUpdated);
+    }
+
     private void OnRemoteSettingsUpdated()
     {
         string imagePath = RemoteSettings.GetString("varMessageImage");

@@ -48,6 +48,7 @@ public class LevelCompleteEffects : MonoBehaviour {
 	}
 
 	void HandleNewSession () {
+		StopAllCoroutines ();
 		StopParticles ();
 	}
 

@@ -308,7 +308,8 @@ public class LevelDataReader {
         }
 
         TextAsset levelData = (TextAsset)Resources.Load (fileName); // "levels"
-        levelFile = levelData.text;
+        // The final empty row closes the last segment as well.
+        levelFile = levelData.text + "\n";
         string[] rows = levelFile.Split('\n');
        
         _allSegmentsDict = new Dictionary<int, List<LevelSegmentData>>();
@@ -322,7 +323,7 @@ public class LevelDataReader {
                 tempSegment.Level = int.Parse (levelAndSegmentMap [0]);
                 tempSegment.Segment = int.Parse (levelAndSegmentMap [1]);
                 
-            } else if (rows[i].StartsWith("//") || string.IsNullOrEmpty (rows[i])) {
+            } else if (rows[i].StartsWith("//")) {
                     continue;
             } else if (rows[i].Length >= 8) {
 

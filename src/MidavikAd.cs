@@ -30,6 +30,7 @@ public class MidavikAd : MonoBehaviour
         if (AdProvider.instance == null)
         {
             Debug.LogError("Missing AdProvider!");
+            ApplicationEvents.instance.OnEscapePressed -= HandleEscapePressed;
             gameObject.SetActive(false);
 
             return;
@@ -73,7 +74,7 @@ public class MidavikAd : MonoBehaviour
 
     private void OnDestroy()
     {
-        if (_showBanner)
+        if (_showBanner && AdProvider.instance != null)
         {
             AdProvider.instance.HideBannerAd();
         }

@@ -23,15 +23,13 @@ public class ObjectivesAnimator : MonoBehaviour
 
     internal void Show(List<Objective> pObjectives, Action pOnCompleteHandler = null)
     {
+        Hide(true);
         _currentObjectives = pObjectives;
         _uiEntries = new List<GameOverObjective>();
 
         StartCoroutine(AnimateObjectives());
 
-        if (pOnCompleteHandler != null)
-        {
-            _completionHandler = pOnCompleteHandler;
-        }
+        _completionHandler = pOnCompleteHandler;
     }
 
     private IEnumerator AnimateObjectives()
@@ -71,6 +69,7 @@ public class ObjectivesAnimator : MonoBehaviour
     {
         if (pSnap)
         {
+            StopAllCoroutines();
             _completionHandler = null;
             _backgroundTweener.SnapOut();
 

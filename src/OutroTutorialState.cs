@@ -43,6 +43,8 @@ public class OutroTutorialState : LoopState
 
     void HandleEndTutPopState()
     {
+        _tutPopupUI.OnUnderstandButtonClicked -= HandleUnderstandButtonClicked;
+        _tutPopupUI.OnEndTutPopState -= HandleEndTutPopState;
         EndState();
     }
 }

@@ -24,7 +24,11 @@ public class ReflectionCamera : MonoBehaviour {
 		Vector3 your_dir = _followCamera.transform.localToWorldMatrix.MultiplyVector (Vector3.forward);
 		float t = (_followCamera.transform.position.y - ground_y) / your_dir.y;
 		Vector3 p = _followCamera.transform.position - t * your_dir;
-		if(t > 0)
+		if (your_dir.y == 0f)
+		{
+			p = transform.position + your_dir;
+		}
+		else if(t > 0)
 		{
 			p = _followCamera.transform.position + t * your_dir;
 			float distToPlane = p.y - ground_y;

@@ -242,13 +242,13 @@ public class RestartManager : MonoBehaviour
                 totalWeight += weight;
             }
             // Get a random weight, and break when you have gone past it
-            int rndWeight = UnityEngine.Random.Range(0, totalWeight + 1);
+            int rndWeight = UnityEngine.Random.Range(0, totalWeight);
             int iteratingWeight = 0;
             int i = 0;
             for (; i < probabilityList.Count; i++)
             {
                 iteratingWeight += probabilityList[i];
-                if(iteratingWeight >= rndWeight)
+                if(iteratingWeight > rndWeight)
                 {
                     break;
                 }
@@ -374,13 +374,13 @@ public class RestartManager : MonoBehaviour
                 OpenProduct(CommunicationProduct.IntPremiumPopup);
                 break;
             case MidavikAdCloseType.OpenPushNotifications:
-                // On iPhone the blocker is shown and the restart is not finished in this method.
-                // The editor imitates that with a 1.5 second delayed finish, and other platforms
-                // finish at once.
+                // On iPhone and in the editor the blocker is shown and the restart finishes after
+                // a 1.5 second delay; other platforms finish at once.
                 if (Application.platform == RuntimePlatform.IPhonePlayer)
                 {
                     _uiBlocker.gameObject.SetActive(true);
                     _uiBlocker.SnapIn();
+                    StartCoroutine(DelayedFinish(true));
                 }
                 else if (Application.isEditor)
                 {

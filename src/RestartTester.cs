@@ -26,6 +26,7 @@ public class RestartTester : MonoBehaviour
 
 		if (_pp == null) {
 			Debug.LogWarning ("No premium popup scene active. Drag it into this scene. And Free insale UI");
+			return;
 		}
 
 		_pp.Init (_iap);

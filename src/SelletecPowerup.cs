@@ -16,6 +16,7 @@ public class SelletecPowerup : MonoBehaviour
     private PowerupSettings _inventoryPowerup;
     private PowerupSettings _activePowerup;
     private int _collisionOverridesLeft;
+    private Coroutine _disableTimer;
     private LevelManager _levelMan;
     private Level _currentLevel;
 
@@ -79,6 +80,7 @@ public class SelletecPowerup : MonoBehaviour
     {
         if (_inventoryPowerup != null)
         {
+            FinishActivePowerup();
             _modifiers.ApplyPowerup(_inventoryPowerup);
             _activePowerup = _inventoryPowerup;
             if (_activePowerup.EffectPrefab != null)
@@ -90,7 +92,7 @@ public class SelletecPowerup : MonoBehaviour
 
             if (_activePowerup.Duration != 0)
             {
-                StartCoroutine(DisablePowerupTimer(_activePowerup.Duration));
+                _disableTimer = StartCoroutine(DisablePowerupTimer(_activePowerup.Duration));
             }
             else if (_activePowerup.CollisionAmount > 0)
             {
@@ -126,6 +128,11 @@ public class SelletecPowerup : MonoBehaviour
         if (_activePowerup == null)
         {
             return;
+        }
+        if (_disableTimer != null)
+        {
+            StopCoroutine(_disableTimer);
+            _disableTimer = null;
         }
         _modifiers.OnOverrideUsed -= HandleOverrideUsed;
         _modifiers.ResetModifiers();

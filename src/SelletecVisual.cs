@@ -162,7 +162,7 @@ public class SelletecVisual : MonoBehaviour
             newAttachment.transform.localRotation = Quaternion.identity;
             newAttachment.transform.localScale = Vector3.one;
             newAttachment.SetLayer(attachPoint.layer, true);
-            Helpers.SetColorOnItem(newAttachment.transform, _itemColors.Colors[helmetAttachmentColorIndex]);
+            Helpers.SetColorOnItem(newAttachment.transform, GetColor(_itemColors.Colors, helmetAttachmentColorIndex));
         }
     }
 }

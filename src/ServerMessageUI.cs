@@ -25,6 +25,7 @@ public class ServerMessageUI : CanvasUI
 
     private void HandleActionButtonClicked()
     {
+        ApplicationEvents.instance.OnEscapePressed -= HandleEscapePressed;
         _popupUITweener.TweenOut(HandleTweenOutComplete);
         _backgroundTweener.TweenOut();
 
@@ -40,6 +41,7 @@ public class ServerMessageUI : CanvasUI
 
     private void CloseWithNoFurtherAction()
     {
+        ApplicationEvents.instance.OnEscapePressed -= HandleEscapePressed;
         _popupUITweener.TweenOut(HandleTweenOutComplete);
         _backgroundTweener.TweenOut();
 
@@ -65,6 +67,7 @@ public class ServerMessageUI : CanvasUI
 
     public void ForceHide()
     {
+        ApplicationEvents.instance.OnEscapePressed -= HandleEscapePressed;
         _popupUITweener.TweenOut(HandleTweenOutComplete);
         _backgroundTweener.TweenOut();
     }

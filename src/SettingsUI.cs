@@ -244,8 +244,10 @@ public class SettingsUI : CanvasUI
 
     private void ShowPrivacySettings()
     {
+        ApplicationEvents.instance.OnEscapePressed -= HandleEscapePressed;
+
         _settingsContent.SetActive(false);
-        _privacySettingsUI.gameObject.SetActive(true);
+        _privacySettingsUI.Show();
     }
 
     private void HandleLanguageBackClicked()

@@ -193,7 +193,7 @@ public class SplashState : State {
 
             if(item == null){
                 Debug.LogWarning($"Handling hidden gift message but didn't find item. Message data {allHiddenGifts}");
-                return;
+                continue;
             }
 
             if(!_gameData.GiftData.OwnGift(item)){

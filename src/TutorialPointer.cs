@@ -12,6 +12,7 @@ public class TutorialPointer : MonoBehaviour {
     }
 
     public void Show() {
+        LeanTween.cancel(_handImage.gameObject);
         gameObject.SetActive(true);
         _handImage.transform.position = _defaultPosition;
         _toPosition = _handImage.transform.localPosition;

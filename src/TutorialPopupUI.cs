@@ -30,6 +30,7 @@ public class TutorialPopupUI : CanvasUI {
     }
 
     void HandleUnderstandButtonClicked() {
+        ApplicationEvents.instance.OnEscapePressed -= HandleEscapePressed;
         if (OnUnderstandButtonClicked != null) {
             OnUnderstandButtonClicked();
         }
@@ -37,6 +38,7 @@ public class TutorialPopupUI : CanvasUI {
     }
 
     void HandleOkButtonClicked() {
+        ApplicationEvents.instance.OnEscapePressed -= HandleEscapePressed;
         _tutPopUITweener.TweenOut(HandleTweenOutComplete);
     }
 

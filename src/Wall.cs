@@ -42,8 +42,7 @@ public class Wall : MonoBehaviour, MovableObject
     {
         for (int i = 0; i < _gameObjectsToRamdomize.Count; i++)
         {
-            System.Random rnd = new System.Random(i + (int)Time.timeSinceLevelLoad);
-            bool activeState = rnd.Next(100) % 2 == 0;
+            bool activeState = UnityEngine.Random.Range(0, 100) % 2 == 0;
 
             _gameObjectsToRamdomize[i].SetActive(activeState);
         }

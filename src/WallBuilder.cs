@@ -38,7 +38,7 @@ public class WallBuilder : MonoBehaviour
 
     private void HandleChangedState(GameLoopState pPrevState, GameLoopState pNewState)
     {
-        if (pNewState == GameLoopState.Intro || (pNewState == GameLoopState.Gameplay && pPrevState == GameLoopState.Intro))
+        if (pNewState == GameLoopState.Intro)
         {
             AddStartingWalls();
             AddWall();
