@@ -49,12 +49,12 @@ public class SettingsUI : CanvasUI
     {
         _settingsContent.SetActive(true);
 
-        _languageSelectUI.OnBackClicked += HandleLanguageBackClicked;
         _languageSelectUI.Hide();
+        _languageSelectUI.OnBackClicked += HandleLanguageBackClicked;
         _languageButton.onClick.AddListener(HandleLanguageButtonClicked);
 
-        _privacySettingsUI.OnBackClicked += HandleLanguageBackClicked;
         _privacySettingsUI.Hide();
+        _privacySettingsUI.OnBackClicked += HandleLanguageBackClicked;
         _privacySettingsButton.onClick.AddListener(HandlePrivacySettingsButtonClicked);
 
         _closeButton.onClick.AddListener(HandleCloseButtonClicked);

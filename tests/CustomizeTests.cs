@@ -121,6 +121,19 @@ public class CustomizeTests
         Assert.True(Data.AssetsData.IsItemUnlocked(Item("Eyes2")));
     }
 
+    // A colour index the palette does not hold, as an older set may keep, when the player picks a helmet.
+    [Fact]
+    public void AnAttachmentColourOutsideThePaletteTakesTheFirstColour()
+    {
+        Start();
+        Data.SetData.UpdateActiveSet(Item("HelmetAttachment1"));
+        Data.SetData.SetColorIndexOnType(9, CustomizationType.HelmetAttachment);
+        TestGame.Run("click customizeButton", "wait 1");
+        Click<ItemViewEntry>(e => e.CurrentItem != null && e.CurrentItem.Id == 2);
+        Transform attachment = Live("CustomizeSelletec").Find("visual/helmetParent/Helmet2(Clone)/Attachment_Locator/HelmetAttachment1(Clone)");
+        Assert.Equal(Scenes.Asset<CharacterCustomizationColors>("ItemColors").Colors[0], attachment.GetComponentInChildren<MeshRenderer>().materials[0].GetColor("_DiffuseColor"));
+    }
+
     [Fact]
     public void DueLootBoxesReopenAtStartAndATappedBoxUnlocksItsItem()
     {

@@ -40,6 +40,13 @@ public class GameDataTests
     }
 
     [Fact]
+    public void AnEmptySlotInAnItemListIsReportedAndSkipped()
+    {
+        var items = new CharacterCustomizationItems { Entries = new System.Collections.Generic.List<CharacterCustomizationItem> { null, DataAssets.Load<CharacterCustomizationItem>("Items/Helmet1") } };
+        Assert.Same(items, new AssetsData(items, items, items, items, items, null, null).AllHelmets);
+    }
+
+    [Fact]
     public void StoredAndActiveSetsAreCopiesAndColoursAreKeptPerType()
     {
         GameData data = NewGameData();

@@ -72,6 +72,21 @@ public class GameUITests
         Assert.True(gold.GetBankCoins() == 0 && gold.GetGoldbarCoins() > 0);
     }
 
+    [Fact]
+    public void J8_TheOutroPopupsOkButtonEndsItOnceInEachSession()
+    {
+        Play(0, 0, false);
+        int ends = 0;
+        Find<OutroTutorialState>().OnStateComplete += () => ends++;
+        TestGame.Run("wait 25", "click okButton", "wait 2");
+        Assert.Equal(0, TestGame.EscapeHandlers<TutorialPopupUI>());
+        TestGame.Run("click restartCurrentLvlButton", "wait 25");
+        Assert.True(Find<TutorialPopupUI>().IsActive);
+        TestGame.Run("click okButton", "wait 2");
+        Assert.Equal(2, ends);
+        Assert.Equal(GameLoopState.GameOver, GameplayTests.Loop().CurrentState);
+    }
+
     [Theory]
     [InlineData("click endlessModeButton")]
     [InlineData("key Escape")]

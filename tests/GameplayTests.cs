@@ -63,6 +63,59 @@ public class GameplayTests
         Assert.Equal(Vector3.one, model.localScale);
     }
 
+    [Fact]
+    public void ASecondSlushBlockOrPowerupKeepsItsEffectForItsWholeDuration()
+    {
+        StartAtLevel(0);
+        TestGame.Run("wait 6");
+        GameEngine engine = Find<GameEngine>();
+        BlockModifier modifier = Find<BlockModifier>();
+        Struck(engine, "w", CollisionType.PassThrough);
+        TestGame.Run("wait 2");
+        Struck(engine, "w", CollisionType.PassThrough);
+        TestGame.Run("wait 2");
+        Assert.Equal(0.2f, modifier.SpeedModifier.y, 3);
+        TestGame.Run("wait 2");
+        Assert.Equal(Vector2.one, modifier.SpeedModifier);
+
+        SelletecPowerup powerup = Find<SelletecMain>().Powerup;
+        TestGame.Run("tap powerupButton", "wait 3");
+        Struck(engine, "p", CollisionType.PassThrough);
+        powerup.TriggerPowerup();
+        TestGame.Run("wait 3");
+        Assert.NotNull(powerup.ActivePowerup);
+        Assert.Single(Object.FindObjectsOfType<PowerupEffect>());
+    }
+
+    // An objective met while the HUD's entries come in one by one, and the level left while the large view waits.
+    [Fact]
+    public void ObjectivesMetOrLeftWhileTheyAppearLeaveTheOthersOnTheHud()
+    {
+        StartAtLevel(1);
+        var log = new System.IO.StringWriter();
+        System.IO.TextWriter console = System.Console.Out;
+        System.Console.SetOut(log);
+        try
+        {
+            ObjectiveEntryUI[] entries = new ObjectiveEntryUI[0];
+            for (int i = 0; i < 900 && entries.Length < 2; i++)
+            {
+                EngineLoop.Step();
+                entries = Object.FindObjectsOfType<ObjectiveEntryUI>().Where(e => e.gameObject.activeInHierarchy).ToArray();
+            }
+            entries[0].Hide(true);
+            TestGame.Run("wait 1");
+            Assert.Equal(Vector3.one, entries[1].GetComponentInChildren<UnityEngine.UI.Image>().transform.localScale);
+
+            ObjectivesAnimator animator = Find<ObjectivesAnimator>();
+            animator.Show(DataAssets.Load<LevelConfigScriptableObject>("LevelConfig").Levels[1].Objectives);
+            animator.Hide(true);
+            TestGame.Run("wait 3");
+        }
+        finally { System.Console.SetOut(console); }
+        Assert.DoesNotContain("Exception", log.ToString());
+    }
+
     // The last level is the boss level (J10): side hits once the boss's intro is over, then the slow motion and the next gate.
     internal static void BeatTheBoss()
     {

@@ -1,4 +1,8 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
 using Xunit;
 
 public class LevelDataReaderTests
@@ -20,5 +24,29 @@ public class LevelDataReaderTests
         Assert.Equal("eeeeeeee", rows[33]);
         Assert.Equal("gggggggg", rows[36]);
         Assert.Equal(3, reader.GetLevelCount());
+    }
+
+    // A blank line closes a segment, and so does the end of the file.
+    [Fact]
+    public void BlankLinesAndTheEndOfTheFileCloseSegments()
+    {
+        string root = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString());
+        Directory.CreateDirectory(Path.Combine(root, "Resources"));
+        File.WriteAllText(Path.Combine(root, "Resources", "levels.txt"), "#level:1-1\nbbbbbbbb\n\n#level:2-1\ngggggggg");
+        var cache = (System.Collections.IDictionary)typeof(DataAssets).GetField("_cache", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        string assets = AssetPaths.Root;
+        cache.Remove("Resources/levels");
+        AssetPaths.Root = root;
+        try
+        {
+            var reader = new LevelDataReader();
+            Assert.Equal(2, reader.GetLevelCount());
+            Assert.Equal(new[] { "b", "g" }, reader.GetAllLetters());
+        }
+        finally
+        {
+            AssetPaths.Root = assets;
+            cache.Remove("Resources/levels");
+        }
     }
 }

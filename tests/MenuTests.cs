@@ -42,6 +42,7 @@ public class MenuTests
         Assert.True(Message.IsActive);
         TestGame.Run("click acceptButton", "wait 1");
         Assert.False(Message.IsActive);
+        Assert.Equal(0, TestGame.EscapeHandlers<ServerMessageUI>());
         Assert.True(new ApplicationData().HasSeenMessage(7));
     }
 
@@ -97,6 +98,7 @@ public class MenuTests
     public void J4_PrivacyPopupShowsOnceAndChangeSettingsOpensThePrivacyPage()
     {
         TestGame.Start();
+        Assert.Same(Object.FindObjectOfType<CDPRCheck>().Container, Object.FindObjectOfType<PrivacySettingsPopup>().transform.parent);
         TestGame.Run("click ChangeSettingsButton", "wait 1");
         string screen = Program.Show();
         Assert.DoesNotContain("ChangeSettingsButton", screen);
@@ -119,7 +121,9 @@ public class MenuTests
     public void J5_SettingsFromPauseSetSoundConsentLanguageRestoreAndEscapeReturns()
     {
         TestGame.Start();
-        TestGame.Run("click ClosePopupButton", "click startButton", "wait 6", "click pauseButton", "wait 1", "click optionsButton", "wait 1");
+        TestGame.Run("click ClosePopupButton", "click startButton", "wait 6", "click pauseButton", "wait 1");
+        int escapeHandlers = TestGame.EscapeHandlers<SettingsUI>();
+        TestGame.Run("click optionsButton", "wait 1");
         Assert.True(Settings.IsActive);
         MasterAudio.UnmuteAllPlaylists();
         MasterAudio.UnmuteBus("SFX");
@@ -128,7 +132,8 @@ public class MenuTests
             TestGame.Run("tap musicToggle", "tap sfxToggle");
             Assert.True(MasterAudio.PlaylistsMuted);
             Assert.Contains("SFX", MasterAudio.MutedBuses);
-            TestGame.Run("click privacySettingsButton", "tap analyticsToggle", "tap adTargetingToggle", "click backButton");
+            TestGame.Run("click privacySettingsButton", "tap analyticsToggle", "tap adTargetingToggle", "key Escape", "wait 1");
+            Assert.True(Settings.IsActive);
             Assert.True(Analytics.enabled);
             Assert.True(Tapdaq.AdManager.ConsentGiven);
             TestGame.Run("click languageButton", "click Swedish", "click backButton");
@@ -137,6 +142,7 @@ public class MenuTests
             Assert.DoesNotContain(Settings.GetComponentsInChildren<Transform>(), pTransform => pTransform.name.StartsWith("uiBlocker"));
             TestGame.Run("key Escape", "wait 1");
             Assert.False(Settings.IsActive);
+            Assert.Equal(escapeHandlers, TestGame.EscapeHandlers<SettingsUI>());
             Assert.Equal(0, Time.timeScale);
             TestGame.Run("key Escape");
             Assert.Equal(1, Time.timeScale);

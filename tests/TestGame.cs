@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -37,6 +38,9 @@ public static class TestGame
         EngineLoop.Run(pSeconds);
         return UnityEngine.Object.FindObjectOfType<ApplicationStateManager>();
     }
+
+    // How many of pTarget's type's handlers Escape reaches now.
+    public static int EscapeHandlers<T>() => ApplicationEvents.instance.OnEscapePressed?.GetInvocationList().Count(pHandler => pHandler.Target is T) ?? 0;
 
     public static void Run(params string[] pCommands)
     {
