@@ -56,35 +56,28 @@ public class GameUITests
     }
 
     [Fact]
-    public void J8_DeathLeadsToTheOutroPopupWhoseUnderstandButtonEndsItForGood()
+    public void J8_DeathLeadsToTheOutroPopupWhoseOkButtonEndsItOnceAndUnderstandForGood()
     {
         Play(0, 0, false);
         var states = new List<GameLoopState>();
         GameplayTests.Loop().OnChangedState += (pOld, pNew) => states.Add(pNew);
+        int ends = 0;
+        Find<OutroTutorialState>().OnStateComplete += () => ends++;
         TestGame.Run("wait 25");
         Assert.Equal(new[] { GameLoopState.Outro, GameLoopState.OutroTutorial }, states.GetRange(states.Count - 2, 2));
         Assert.True(Find<TutorialPopupUI>().IsActive);
-        TestGame.Run("click understandButton", "wait 5");
-        Assert.Equal(GameLoopState.GameOver, GameplayTests.Loop().CurrentState);
-        Assert.True(new ApplicationData().HasDiscardedTutorial());
+        TestGame.Run("click okButton", "wait 5");
+        Assert.Equal(0, TestGame.EscapeHandlers<TutorialPopupUI>());
         Assert.Contains("currentLevelText=\"Level 1\"", Program.Show());
         GoldData gold = new GoldData();
         Assert.True(gold.GetBankCoins() == 0 && gold.GetGoldbarCoins() > 0);
-    }
 
-    [Fact]
-    public void J8_TheOutroPopupsOkButtonEndsItOnceInEachSession()
-    {
-        Play(0, 0, false);
-        int ends = 0;
-        Find<OutroTutorialState>().OnStateComplete += () => ends++;
-        TestGame.Run("wait 25", "click okButton", "wait 2");
-        Assert.Equal(0, TestGame.EscapeHandlers<TutorialPopupUI>());
         TestGame.Run("click restartCurrentLvlButton", "wait 25");
         Assert.True(Find<TutorialPopupUI>().IsActive);
-        TestGame.Run("click okButton", "wait 2");
+        TestGame.Run("click understandButton", "wait 5");
         Assert.Equal(2, ends);
         Assert.Equal(GameLoopState.GameOver, GameplayTests.Loop().CurrentState);
+        Assert.True(new ApplicationData().HasDiscardedTutorial());
     }
 
     [Theory]

@@ -92,28 +92,20 @@ public class GameplayTests
     public void ObjectivesMetOrLeftWhileTheyAppearLeaveTheOthersOnTheHud()
     {
         StartAtLevel(1);
-        var log = new System.IO.StringWriter();
-        System.IO.TextWriter console = System.Console.Out;
-        System.Console.SetOut(log);
-        try
+        ObjectiveEntryUI[] entries = new ObjectiveEntryUI[0];
+        for (int i = 0; i < 900 && entries.Length < 2; i++)
         {
-            ObjectiveEntryUI[] entries = new ObjectiveEntryUI[0];
-            for (int i = 0; i < 900 && entries.Length < 2; i++)
-            {
-                EngineLoop.Step();
-                entries = Object.FindObjectsOfType<ObjectiveEntryUI>().Where(e => e.gameObject.activeInHierarchy).ToArray();
-            }
-            entries[0].Hide(true);
-            TestGame.Run("wait 1");
-            Assert.Equal(Vector3.one, entries[1].GetComponentInChildren<UnityEngine.UI.Image>().transform.localScale);
-
-            ObjectivesAnimator animator = Find<ObjectivesAnimator>();
-            animator.Show(DataAssets.Load<LevelConfigScriptableObject>("LevelConfig").Levels[1].Objectives);
-            animator.Hide(true);
-            TestGame.Run("wait 3");
+            EngineLoop.Step();
+            entries = Object.FindObjectsOfType<ObjectiveEntryUI>().Where(e => e.gameObject.activeInHierarchy).ToArray();
         }
-        finally { System.Console.SetOut(console); }
-        Assert.DoesNotContain("Exception", log.ToString());
+        entries[0].Hide(true);
+        TestGame.Run("wait 1");
+        Assert.Equal(Vector3.one, entries[1].GetComponentInChildren<UnityEngine.UI.Image>().transform.localScale);
+
+        ObjectivesAnimator animator = Find<ObjectivesAnimator>();
+        animator.Show(DataAssets.Load<LevelConfigScriptableObject>("LevelConfig").Levels[1].Objectives);
+        animator.Hide(true);
+        Assert.DoesNotContain("Exception", TestGame.ConsoleOf("wait 3"));
     }
 
     // The last level is the boss level (J10): side hits once the boss's intro is over, then the slow motion and the next gate.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -33,9 +32,7 @@ public class LevelDataReaderTests
         string root = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString());
         Directory.CreateDirectory(Path.Combine(root, "Resources"));
         File.WriteAllText(Path.Combine(root, "Resources", "levels.txt"), "#level:1-1\nbbbbbbbb\n\n#level:2-1\ngggggggg");
-        var cache = (System.Collections.IDictionary)typeof(DataAssets).GetField("_cache", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
         string assets = AssetPaths.Root;
-        cache.Remove("Resources/levels");
         AssetPaths.Root = root;
         try
         {
@@ -46,7 +43,6 @@ public class LevelDataReaderTests
         finally
         {
             AssetPaths.Root = assets;
-            cache.Remove("Resources/levels");
         }
     }
 }

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using DarkTonic.MasterAudio;
 using UnityEngine;
@@ -24,15 +22,6 @@ public class MenuTests
         Scenes.Boot();
         EngineLoop.Run(3);
         return Object.FindObjectOfType<ApplicationStateManager>();
-    }
-
-    private static string ConsoleOf(params string[] pCommands)
-    {
-        TextWriter console = Console.Out;
-        var output = new StringWriter();
-        Console.SetOut(output);
-        try { TestGame.Run(pCommands); } finally { Console.SetOut(console); }
-        return output.ToString();
     }
 
     [Fact]
@@ -60,7 +49,7 @@ public class MenuTests
     public void UrlMessageActionOpensTheUrl()
     {
         TestGame.Start(3, Remote("url", 8, ",\"varMessageData\":\"https://example.com/news\""));
-        Assert.Contains("Application.OpenURL: https://example.com/news", ConsoleOf("click acceptButton"));
+        Assert.Contains("Application.OpenURL: https://example.com/news", TestGame.ConsoleOf("click acceptButton"));
     }
 
     [Fact]
@@ -79,7 +68,7 @@ public class MenuTests
     {
         TestGame.Start(3, Remote("rate", 11, ",\"varMessageAlwaysShow\":true"));
         Assert.True(Message.IsActive);
-        Assert.Contains("RateBox: ", ConsoleOf("click acceptButton"));
+        Assert.Contains("RateBox: ", TestGame.ConsoleOf("click acceptButton"));
         Relaunch();
         Assert.False(Message.IsActive);
     }
@@ -138,7 +127,7 @@ public class MenuTests
             Assert.True(Tapdaq.AdManager.ConsentGiven);
             TestGame.Run("click languageButton", "click Swedish", "click backButton");
             Assert.Contains("settingsTitle=\"Inställningar\"", Program.Show());
-            Assert.Contains("Restore complete", ConsoleOf("click restorePurchasesButton", "wait 1"));
+            Assert.Contains("Restore complete", TestGame.ConsoleOf("click restorePurchasesButton", "wait 1"));
             Assert.DoesNotContain(Settings.GetComponentsInChildren<Transform>(), pTransform => pTransform.name.StartsWith("uiBlocker"));
             TestGame.Run("key Escape", "wait 1");
             Assert.False(Settings.IsActive);

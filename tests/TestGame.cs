@@ -42,6 +42,16 @@ public static class TestGame
     // How many of pTarget's type's handlers Escape reaches now.
     public static int EscapeHandlers<T>() => ApplicationEvents.instance.OnEscapePressed?.GetInvocationList().Count(pHandler => pHandler.Target is T) ?? 0;
 
+    // What the game prints while pCommands run.
+    public static string ConsoleOf(params string[] pCommands)
+    {
+        TextWriter console = Console.Out;
+        var output = new StringWriter();
+        Console.SetOut(output);
+        try { Run(pCommands); } finally { Console.SetOut(console); }
+        return output.ToString();
+    }
+
     public static void Run(params string[] pCommands)
     {
         foreach (string command in pCommands) Program.Run(command);

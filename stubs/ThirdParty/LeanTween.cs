@@ -180,12 +180,12 @@ public static class LeanTween
 
     public static void cancel(RectTransform pRect) { cancel(pRect.gameObject); }
 
+    public static void cancel(int pId) { foreach (var tween in _tweens.FindAll(x => x.id == pId)) Remove(tween); }
+
     public static void cancel(GameObject pObject, bool pCallComplete)
     {
         var mine = _tweens.FindAll(x => x._owner == pObject);
         cancel(pObject);
         if (pCallComplete) foreach (var tween in mine) tween.CallComplete();
     }
-
-    public static void cancel(int pId) { foreach (var tween in _tweens.FindAll(x => x.id == pId)) Remove(tween); }
 }

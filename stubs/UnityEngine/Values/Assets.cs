@@ -101,7 +101,7 @@ namespace UnityEngine
             if (typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject) || typeof(ScriptableObject).IsAssignableFrom(type))
                 return File.Exists(full + ".json") ? DataAssets.LoadFile(type, full + ".json", "Resources/" + path, leaf) : null;
             if (type == typeof(Sprite)) return DataAssets.Placeholder(typeof(Sprite), leaf);
-            return DataAssets.Text(files[0], "Resources/" + path);
+            return DataAssets.Text(files[0], files[0]);
         }
     }
 
