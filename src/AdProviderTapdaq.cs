@@ -60,8 +60,8 @@ public class AdProviderTapdaq : AdProvider
     {
         TDCallbacks.AdAvailable += HandleAdAvailable;
         TDCallbacks.AdNotAvailable += HandleAdNotAvailable;
-        TDCallbacks.AdError += HandleTapdacAdError;
-        TDCallbacks.AdClosed += HandleTapdacVideoAdClosed;
+        TDCallbacks.AdError += HandleTapdaqAdError;
+        TDCallbacks.AdClosed += HandleTapdaqVideoAdClosed;
         TDCallbacks.AdDidDisplay += HandleAdDidDisplay;
         TDCallbacks.AdWillDisplay += HandleAdWillDisplay;
         TDCallbacks.TapdaqConfigLoaded += OnTapdaqConfigLoaded;
@@ -72,8 +72,8 @@ public class AdProviderTapdaq : AdProvider
     {
         TDCallbacks.AdAvailable -= HandleAdAvailable;
         TDCallbacks.AdNotAvailable -= HandleAdNotAvailable;
-        TDCallbacks.AdError -= HandleTapdacAdError;
-        TDCallbacks.AdClosed -= HandleTapdacVideoAdClosed;
+        TDCallbacks.AdError -= HandleTapdaqAdError;
+        TDCallbacks.AdClosed -= HandleTapdaqVideoAdClosed;
         TDCallbacks.AdDidDisplay -= HandleAdDidDisplay;
         TDCallbacks.AdWillDisplay -= HandleAdWillDisplay;
         TDCallbacks.TapdaqConfigLoaded -= OnTapdaqConfigLoaded;
@@ -195,7 +195,7 @@ public class AdProviderTapdaq : AdProvider
         StopVideoAdTimeout();
     }
 
-    void HandleTapdacAdError(TDAdEvent e){
+    void HandleTapdaqAdError(TDAdEvent e){
         StopVideoAdTimeout();
         if (OnExtAdFailed != null)
         {
@@ -203,7 +203,7 @@ public class AdProviderTapdaq : AdProvider
         }
     }
 
-    void HandleTapdacVideoAdClosed(TDAdEvent e){
+    void HandleTapdaqVideoAdClosed(TDAdEvent e){
         StopVideoAdTimeout();
         if (OnVideoAdClosed != null)
         {

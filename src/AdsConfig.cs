@@ -61,31 +61,31 @@ public class AdsConfig : ScriptableObject
         {
             weightsSum += weight;
         }
-        int adCount = 0;
+        int adIndex = 0;
         int sum = 0;
         // The integer overload of Random.Range excludes its upper bound, so rand runs from 0 to
         // weightsSum - 1. The first ad whose running total passes rand wins: weights 10 and
         // 30 give a sum of 40, so rand 0 to 9 picks the first ad and 10 to 39 the second. The
         // last running total equals weightsSum, so the loop always breaks on a valid index.
         double rand = UnityEngine.Random.Range(0, weightsSum);
-        for (adCount = 0; adCount < adWeights.Count; ++ adCount)
+        for (adIndex = 0; adIndex < adWeights.Count; ++ adIndex)
         {
-            sum += adWeights[adCount];
+            sum += adWeights[adIndex];
             if (sum > rand)
             {
                 break;
             }
         }
 
-        MidavikAdConfig adConfig = noExceptionAds[adCount];
-        Transform adInstantiate = Instantiate(adConfig.MidavikAdPrefab.transform);
-        return adInstantiate.GetComponent<MidavikAd>();
+        MidavikAdConfig adConfig = noExceptionAds[adIndex];
+        Transform adInstance = Instantiate(adConfig.MidavikAdPrefab.transform);
+        return adInstance.GetComponent<MidavikAd>();
     }
 
     internal MidavikAd GetNoConnectionAd()
     {
-        Transform adInstantiate = Instantiate(OfflineAdPrefab.transform);
-        MidavikAd ad = adInstantiate.GetComponent<MidavikAd>();
+        Transform adInstance = Instantiate(OfflineAdPrefab.transform);
+        MidavikAd ad = adInstance.GetComponent<MidavikAd>();
         return ad;
     }
 }

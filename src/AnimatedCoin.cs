@@ -64,9 +64,9 @@ public class AnimatedCoin : MonoBehaviour
     public void Init(Transform pSource, Transform pTarget)
     {
         _target = pTarget;
-        Vector3 targetPos = pSource.position;
-        targetPos.y = 0;
-        transform.position = targetPos;
+        Vector3 startPos = pSource.position;
+        startPos.y = 0;
+        transform.position = startPos;
 
         _randomJumpDistance = Random.Range(_minJumpDistance, _maxJumpDistance);
         _randomDuration = Random.Range(_totalDurationMin, _totalDurationMax);

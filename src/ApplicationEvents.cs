@@ -94,11 +94,11 @@ public class ApplicationEvents : MonoBehaviour
 
     public void ScaleTimeTo(float pTimeScale, float pDuration)
     {
-        StartCoroutine(ScaleDownTimeRoutine(pTimeScale, pDuration));
+        StartCoroutine(ScaleTimeRoutine(pTimeScale, pDuration));
     }
 
 
-    IEnumerator ScaleDownTimeRoutine(float pTimeScale, float pDuration)
+    IEnumerator ScaleTimeRoutine(float pTimeScale, float pDuration)
     {
         int stepsCount = 0;
         const int steps = 40;

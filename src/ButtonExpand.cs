@@ -6,7 +6,7 @@ public class ButtonExpand : Button
 
     Vector3 origScale;
     bool pressed;
-    float s = 1.0f;
+    float scale = 1.0f;
 
     void Start()
     {
@@ -17,21 +17,21 @@ public class ButtonExpand : Button
     {
         if (IsPressed() && !pressed)
         {
-            LeanTween.value(gameObject, SetS, s, 1.1f, 0.3f).setEaseOutExpo();
+            LeanTween.value(gameObject, SetScale, scale, 1.1f, 0.3f).setEaseOutExpo();
             pressed = true;
         }
 
         if (!IsPressed() && pressed)
         {
-            LeanTween.value(gameObject, SetS, s, 1.0f, 0.3f).setEaseOutExpo();
+            LeanTween.value(gameObject, SetScale, scale, 1.0f, 0.3f).setEaseOutExpo();
             pressed = false;
         }
 
-        transform.localScale = Vector3.one * s;
+        transform.localScale = Vector3.one * scale;
     }
 
-    public void SetS(float val)
+    public void SetScale(float pScale)
     {
-        s = val;
+        scale = pScale;
     }
 }

@@ -325,11 +325,11 @@ public class CustomizeUI : CanvasUI
 
     private void HandleCategorySelected(int pCategoryIndex)
     {
-        Category pCategory = (Category)pCategoryIndex;
+        Category category = (Category)pCategoryIndex;
 
         HideCurrentCategory();
 
-        ShowCategory(pCategory);
+        ShowCategory(category);
     }
 
     private void ShowCategory(Category pCategory)

@@ -65,22 +65,22 @@ public class DeveloperMenu : MonoBehaviour
 
 	private void HandlePaymentToggle()
 	{
-		PaymentModel prevPaymentModel = _gameData.ApplicationData.GetPaymentModel ();
+		PaymentModel paymentModel = _gameData.ApplicationData.GetPaymentModel ();
 
-		switch (prevPaymentModel) {
+		switch (paymentModel) {
 
 		case PaymentModel.Free:
-			prevPaymentModel = PaymentModel.Ads;
+			paymentModel = PaymentModel.Ads;
 			break;
 		case PaymentModel.Ads:
-			prevPaymentModel = PaymentModel.Premium;
+			paymentModel = PaymentModel.Premium;
 			break;
 		case PaymentModel.Premium:
-			prevPaymentModel = PaymentModel.Free;
+			paymentModel = PaymentModel.Free;
 			break;
 		}
 
-		_gameData.ApplicationData.SetPaymentModel (prevPaymentModel);
+		_gameData.ApplicationData.SetPaymentModel (paymentModel);
 		_paymentModelText.text = "Payment model: " + _gameData.ApplicationData.GetPaymentModel();
 	}
 

@@ -96,68 +96,68 @@ public class FaceCategoryView : ItemCategoryView
 
     void ShowMouths()
     {
-        List<int> lockedIds = new List<int>();
+        List<int> unlockedIds = new List<int>();
 
         List<CharacterCustomizationItem> unlockedMouths = _gameData.AssetsData.GetUnlockedMouths();
 
-        int itemId = ShowEmptyItemFirst(unlockedMouths);
-        lockedIds.Add(itemId);
+        int emptyId = ShowEmptyItemFirst(unlockedMouths);
+        unlockedIds.Add(emptyId);
 
         foreach (CharacterCustomizationItem item in unlockedMouths)
         {
-            if (item.Id == itemId)
+            if (item.Id == emptyId)
             {
                 continue;
             }
-            lockedIds.Add(item.Id);
+            unlockedIds.Add(item.Id);
             ShowItem(item, true);
         }
 
         foreach (CharacterCustomizationItem item in _gameData.AssetsData.AllMouths.Entries)
         {
-            if (lockedIds.Contains(item.Id)) { continue; }
+            if (unlockedIds.Contains(item.Id)) { continue; }
             ShowItem(item, false);
         }
     }
 
     void ShowNoses()
     {
-        List<int> lockedIds = new List<int>();
+        List<int> unlockedIds = new List<int>();
 
         List<CharacterCustomizationItem> unlockedNoses = _gameData.AssetsData.GetUnlockedNoses();
 
-        int itemId = ShowEmptyItemFirst(unlockedNoses);
-        lockedIds.Add(itemId);
+        int emptyId = ShowEmptyItemFirst(unlockedNoses);
+        unlockedIds.Add(emptyId);
 
         foreach (CharacterCustomizationItem item in unlockedNoses)
         {
-            if (item.Id == itemId)
+            if (item.Id == emptyId)
             {
                 continue;
             }
-            lockedIds.Add(item.Id);
+            unlockedIds.Add(item.Id);
             ShowItem(item, true);
         }
 
         foreach (CharacterCustomizationItem item in _gameData.AssetsData.AllNoses.Entries)
         {
-            if (lockedIds.Contains(item.Id)) { continue; }
+            if (unlockedIds.Contains(item.Id)) { continue; }
             ShowItem(item, false);
         }
     }
 
     void ShowEyes()
     {
-        List<int> lockedIds = new List<int>();
+        List<int> unlockedIds = new List<int>();
 
         List<CharacterCustomizationItem> unlockedEyes = _gameData.AssetsData.GetUnlockedEyes();
 
-        int itemId = ShowEmptyItemFirst(unlockedEyes);
-        lockedIds.Add(itemId);
+        int emptyId = ShowEmptyItemFirst(unlockedEyes);
+        unlockedIds.Add(emptyId);
 
         foreach (CharacterCustomizationItem item in unlockedEyes)
         {
-            if (item.Id == itemId)
+            if (item.Id == emptyId)
             {
                 continue;
             }
@@ -165,13 +165,13 @@ public class FaceCategoryView : ItemCategoryView
             {
                 Debug.Log("Showing empty asset id " + item.Id);
             }
-            lockedIds.Add(item.Id);
+            unlockedIds.Add(item.Id);
             ShowItem(item, true);
         }
 
         foreach (CharacterCustomizationItem item in _gameData.AssetsData.AllEyes.Entries)
         {
-            if (lockedIds.Contains(item.Id)) { continue; }
+            if (unlockedIds.Contains(item.Id)) { continue; }
             ShowItem(item, false);
         }
     }

@@ -76,10 +76,10 @@ public class GameEngineCollision
 	{
 		float distance = 0f;
 
-		Vector3 blockMinusSelletec = _selletecMain.Movement.CurrentPosition - pBlock.transform.position;
-		blockMinusSelletec.x = Mathf.Clamp(blockMinusSelletec.x, -pBlock.CollisionRadius, pBlock.CollisionRadius);
-		blockMinusSelletec.z = Mathf.Clamp(blockMinusSelletec.z, -pBlock.CollisionRadius, pBlock.CollisionRadius);
-		Vector3 closestPtOnBlock = pBlock.transform.position + blockMinusSelletec;
+		Vector3 blockToSelletec = _selletecMain.Movement.CurrentPosition - pBlock.transform.position;
+		blockToSelletec.x = Mathf.Clamp(blockToSelletec.x, -pBlock.CollisionRadius, pBlock.CollisionRadius);
+		blockToSelletec.z = Mathf.Clamp(blockToSelletec.z, -pBlock.CollisionRadius, pBlock.CollisionRadius);
+		Vector3 closestPtOnBlock = pBlock.transform.position + blockToSelletec;
 
 		distance = Vector3.Distance(_selletecMain.Movement.CurrentPosition, closestPtOnBlock);
 		distance -= _selletecMain.Size.CollisionRadius;

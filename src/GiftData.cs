@@ -33,18 +33,18 @@ public class GiftData
 
 	internal bool OwnGift(CharacterCustomizationItem pItem)
 	{
-		bool gift = false;
+		bool owned = false;
 		List<CharacterCustomizationItem> currentGifts = GetAllUnopenedGifts();
 		List<CharacterCustomizationItem> unlockedItems = _assetsData.GetUnlockedItems();
 		if (currentGifts.Contains(pItem))
 		{
-			gift = true;
+			owned = true;
 		}
 		else if (unlockedItems.Contains(pItem))
 		{
-			gift = true;
+			owned = true;
 		}
-		return gift;
+		return owned;
 	}
 
 	private void StoreGifts(List<CharacterCustomizationItem> currentGifts)
@@ -96,10 +96,10 @@ public class GiftData
 		string idString = words[1].Trim();
 		int id = -1;
 		int.TryParse(idString, out id);
-		CustomizationType pType = CustomizationType.Eyes;
+		CustomizationType type = CustomizationType.Eyes;
         try
         {
-			pType = (CustomizationType)Enum.Parse(typeof(CustomizationType), typeString, true);
+			type = (CustomizationType)Enum.Parse(typeof(CustomizationType), typeString, true);
 		}
 		catch (ArgumentException e)
 		{
@@ -107,6 +107,6 @@ public class GiftData
 			return null;
 		}
 
-		return _assetsData.GetItem(pType,id);
+		return _assetsData.GetItem(type,id);
 	}
 }

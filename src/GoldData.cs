@@ -40,9 +40,9 @@ public class GoldData
 		return PlayerPrefsElite.GetInt(KEY_GOLDBAR_COINS);
 	}
 
-	internal void AddCoinsToGoldbar(int pCoinsToWithdraw)
+	internal void AddCoinsToGoldbar(int pCoins)
 	{
-		PlayerPrefsElite.SetInt(KEY_GOLDBAR_COINS, GetGoldbarCoins()+pCoinsToWithdraw);
+		PlayerPrefsElite.SetInt(KEY_GOLDBAR_COINS, GetGoldbarCoins()+pCoins);
 	}
 
 	internal void WithdrawFromBank(int pCoins)

@@ -126,8 +126,8 @@ public class GoldbarPanel : MonoBehaviour
     private void SetNoLootView()
     {
         _noLootContainer.SetActive(true);
-        string pText = I2.Loc.ScriptLocalization.Get("gameover.noloot");
-        _noLootTypeWriter.TypeText(pText);
+        string noLootText = I2.Loc.ScriptLocalization.Get("gameover.noloot");
+        _noLootTypeWriter.TypeText(noLootText);
         _menuTweener.TweenIn();
     }
 

@@ -90,20 +90,20 @@ public class LevelDataReader {
     }
 
     internal List<string> GetAllLetters () {
-        List<string> s = new List<string>();
+        List<string> letters = new List<string>();
 
         foreach (KeyValuePair<int, List<LevelSegmentData>> kvp in _allSegmentsDict) {
             foreach (LevelSegmentData segment in kvp.Value) {
                 foreach (List<string> tempList in segment.Rows) {
                     foreach (string letter in tempList) {
-                        if (!s.Contains (letter)) {
-                            s.Add (letter);
+                        if (!letters.Contains (letter)) {
+                            letters.Add (letter);
                         }
                     }
                 }
             }
         }
-        return s;
+        return letters;
     }
 
     internal void ClearQueuedSegments () {
@@ -122,8 +122,8 @@ public class LevelDataReader {
         QueueSegmentData(gateSegment);
 
         var levelNumber = GetrandomLevelNumber ();
-        var level = GetRandomSegment(levelNumber);
-        QueueSegmentData (level);
+        var segment = GetRandomSegment(levelNumber);
+        QueueSegmentData (segment);
     }
 
     internal void QueueTextSegment (TextAsset pTextSegment) {
@@ -208,8 +208,8 @@ public class LevelDataReader {
             return;
         }
 
-        List<LevelSegmentData> temp = _allSegmentsDict[pLevel];
-        if (temp == null) {
+        List<LevelSegmentData> levelSegments = _allSegmentsDict[pLevel];
+        if (levelSegments == null) {
             Debug.LogError("No segments for level " + pLevel);
             return;
         }
@@ -350,15 +350,15 @@ public class LevelDataReader {
     }
 
     private void PrintCurrentQueue () {
-        string s1 = string.Empty;
+        string queueText = string.Empty;
         foreach (List<string> tempList in _rowsQueue) {
-            string s = string.Empty;
+            string rowText = string.Empty;
             foreach (string letter in tempList) {
-                s += letter;
+                rowText += letter;
             }
-            s += "\n";
-            s1 += s;
+            rowText += "\n";
+            queueText += rowText;
         }
-        Debug.Log ("Current queue: \n" + s1);
+        Debug.Log ("Current queue: \n" + queueText);
     }
 }

@@ -61,9 +61,9 @@ public class LevelMover : MonoBehaviour {
 
     void MoveObjects () 
     {      
-        Vector3 pos = -transform.forward;        
+        Vector3 direction = -transform.forward;        
         float objectSpeed = _loopMan.Engine.CurrentSpeed.y;
-        Vector3 posDelta = pos * (1 - Mathf.Pow(1 - (objectSpeed / 60), 60*Time.deltaTime));
+        Vector3 posDelta = direction * (1 - Mathf.Pow(1 - (objectSpeed / 60), 60*Time.deltaTime));
 
         List<MovableObject> objectsOutOfView = new List<MovableObject>();
 

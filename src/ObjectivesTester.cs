@@ -22,14 +22,14 @@ public class ObjectivesTester : MonoBehaviour
 	private IEnumerator AddBlocks()
 	{
 		_background.sizeDelta = new Vector2 (0, _background.sizeDelta.y);
-		List<ObjectiveEntryUI> _entries = new List<ObjectiveEntryUI> ();
+		List<ObjectiveEntryUI> entries = new List<ObjectiveEntryUI> ();
 
 		for (int i = 0; i < amount; i++) {
-			GameObject ob = _pool.GetObject ();
-			ObjectiveEntryUI e = ob.GetComponent<ObjectiveEntryUI> ();
-			e.SetObjective (_block, i + 10, null);
-			e.transform.SetParent (_objectivesContainer);
-			_entries.Add (e);
+			GameObject entryObject = _pool.GetObject ();
+			ObjectiveEntryUI entryUI = entryObject.GetComponent<ObjectiveEntryUI> ();
+			entryUI.SetObjective (_block, i + 10, null);
+			entryUI.transform.SetParent (_objectivesContainer);
+			entries.Add (entryUI);
 		}
 
 		yield return new WaitForEndOfFrame ();
@@ -37,7 +37,7 @@ public class ObjectivesTester : MonoBehaviour
 		Vector2 backgroundSize = new Vector2 (_objectivesContainer.sizeDelta.x, _background.sizeDelta.y);
 		LeanTween.size (_background, backgroundSize, .2f);
 
-		foreach (ObjectiveEntryUI entry in _entries) {
+		foreach (ObjectiveEntryUI entry in entries) {
 			yield return new WaitForSeconds (.2f);
 			entry.ScaleUp ();
 		}

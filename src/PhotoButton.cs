@@ -28,9 +28,9 @@ public class PhotoButton : MonoBehaviour
 
         _cameraFlashImage = cameraFlashImage;
         _analytics = pAnalytics;
-        Vector3 hitPosition = _sliderBackground.localPosition;
-        hitPosition.x = -_sliderBackground.rect.width * 2;
-        _sliderBackground.localPosition = hitPosition;
+        Vector3 hiddenPosition = _sliderBackground.localPosition;
+        hiddenPosition.x = -_sliderBackground.rect.width * 2;
+        _sliderBackground.localPosition = hiddenPosition;
     }
 
     public void ToggleText(bool pVisible)
@@ -45,9 +45,9 @@ public class PhotoButton : MonoBehaviour
         }
         else
         {
-            Vector3 hitPosition = _sliderBackground.localPosition;
-            hitPosition.x = -_sliderBackground.rect.width * 2;
-            LeanTween.move(_sliderBackground, hitPosition, 0.25f);
+            Vector3 hiddenPosition = _sliderBackground.localPosition;
+            hiddenPosition.x = -_sliderBackground.rect.width * 2;
+            LeanTween.move(_sliderBackground, hiddenPosition, 0.25f);
         }
     }
 

@@ -21,20 +21,20 @@ public class ReflectionCamera : MonoBehaviour {
 		transform.position = new Vector3(_followCamera.transform.position.x,
 		                                 -_followCamera.transform.position.y + 2*ground_y,
 		                                 _followCamera.transform.position.z);
-		Vector3 your_dir = _followCamera.transform.localToWorldMatrix.MultiplyVector (Vector3.forward);
-		float t = (_followCamera.transform.position.y - ground_y) / your_dir.y;
-		Vector3 p = _followCamera.transform.position - t * your_dir;
-		if (your_dir.y == 0f)
+		Vector3 cameraForward = _followCamera.transform.localToWorldMatrix.MultiplyVector (Vector3.forward);
+		float t = (_followCamera.transform.position.y - ground_y) / cameraForward.y;
+		Vector3 lookTarget = _followCamera.transform.position - t * cameraForward;
+		if (cameraForward.y == 0f)
 		{
-			p = transform.position + your_dir;
+			lookTarget = transform.position + cameraForward;
 		}
 		else if(t > 0)
 		{
-			p = _followCamera.transform.position + t * your_dir;
-			float distToPlane = p.y - ground_y;
-			p.y -= 2 * distToPlane;
+			lookTarget = _followCamera.transform.position + t * cameraForward;
+			float distToPlane = lookTarget.y - ground_y;
+			lookTarget.y -= 2 * distToPlane;
 		}
-		transform.LookAt(p);
+		transform.LookAt(lookTarget);
 		_thisCamera.fieldOfView = _followCamera.fieldOfView;
 	}
 	

@@ -300,18 +300,18 @@ public class RestartManager : MonoBehaviour
                 AdProvider.instance.OnExtAdFailed += OnMidavikAdWithBannerFailed;
                 // Close options to leave out: the push prompt if it has already been shown or on
                 // Android, and rating if the player has already rated.
-                List<MidavikAdCloseType> noAllowedProducts = new List<MidavikAdCloseType>();
+                List<MidavikAdCloseType> excludedCloseTypes = new List<MidavikAdCloseType>();
                 if (_gameData.ApplicationData.HasBeenPromptedWithPushNotifications() || Application.platform == RuntimePlatform.Android)
                 {
-                    noAllowedProducts.Add(MidavikAdCloseType.OpenPushNotifications);
+                    excludedCloseTypes.Add(MidavikAdCloseType.OpenPushNotifications);
                 }
                 if (_selletecRateManager.HasRated())
                 {
-                    noAllowedProducts.Add(MidavikAdCloseType.RateApp);
+                    excludedCloseTypes.Add(MidavikAdCloseType.RateApp);
                 }
                 // Here the ad is obtained from the config and only its close is subscribed; no
                 // separate Show call is made.
-                var ad = _adsConfig.GetRandomMidavikAdInstance(noAllowedProducts);
+                var ad = _adsConfig.GetRandomMidavikAdInstance(excludedCloseTypes);
                 ad.OnClose += HandleMidavikAdClosed;
                 _gameData.ApplicationData.IncrementSeenAds();
                 break;
@@ -328,8 +328,8 @@ public class RestartManager : MonoBehaviour
                 _gameData.ApplicationData.IncrementSeenAds();
                 break;
             case CommunicationProduct.NoConnectionAd:
-                var midavik = _adsConfig.GetNoConnectionAd();
-                midavik.OnClose += HandleNoConnectionAdClosed;
+                var noConnectionAd = _adsConfig.GetNoConnectionAd();
+                noConnectionAd.OnClose += HandleNoConnectionAdClosed;
                 break;
             default:
                 Debug.LogError("Restart manager should not end up in this state. Allowing player to continue...");

@@ -30,9 +30,9 @@ public class SelletecEffects : MonoBehaviour
     {
         // The y part of the engine speed sets the particles' z velocity scaled by -0.1, so a speed
         // y of 20 gives -2.
-        float zVelocity = _loopMan.Engine.CurrentSpeed.y;
+        float speedY = _loopMan.Engine.CurrentSpeed.y;
         var vol = _speedBoostParticles.velocityOverLifetime;
-        vol.z = -zVelocity * 0.1f;
+        vol.z = -speedY * 0.1f;
         _speedBoostParticles.Play();
     }
 }

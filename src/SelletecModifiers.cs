@@ -52,11 +52,11 @@ public class SelletecModifiers : MonoBehaviour
 	public CollisionType GetCollisionOverride(CollisionType pCol)
 	{
 		CollisionType col = pCol;
-		foreach (var row in _collisionOverrides)
+		foreach (var collisionOverride in _collisionOverrides)
 		{
-			if (row.FromCollision == pCol)
+			if (collisionOverride.FromCollision == pCol)
 			{
-				col = row.ToCollision;
+				col = collisionOverride.ToCollision;
 				if(OnOverrideUsed != null)
 				{
 					OnOverrideUsed();

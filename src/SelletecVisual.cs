@@ -116,17 +116,17 @@ public class SelletecVisual : MonoBehaviour
     /// </summary>
     Color GetColor(List<Color> pColors, int pColorIndex)
     {
-        int currentColor = -1;
+        int colorIndex = -1;
         if (pColorIndex >= pColors.Count)
         {
             Debug.LogWarning("Invalid color index " + pColorIndex + ". Setting 0 instead");
-            currentColor = 0;
+            colorIndex = 0;
         }
         else
         {
-            currentColor = pColorIndex;
+            colorIndex = pColorIndex;
         }
-        return pColors[currentColor];
+        return pColors[colorIndex];
     }
 
     /// <summary>

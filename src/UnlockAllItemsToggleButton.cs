@@ -9,7 +9,7 @@ public class UnlockAllItemsToggleButton : MonoBehaviour
 {
 	public CharacterCustomizationItems		_defaultItems;
 	private Button					_button;
-	private bool							_noItems;
+	private bool							_itemsUnlocked;
 	private const string 					KEY_PREMIUM_UNLOCKED = "premium_unlocked";
 	private AssetsData						_assetsData;
 	private GameData						_gameData;
@@ -17,7 +17,7 @@ public class UnlockAllItemsToggleButton : MonoBehaviour
 
 	public void Init(GameData pData)
 	{
-		_noItems = true;
+		_itemsUnlocked = true;
 		_gameData = pData;
 		_assetsData = pData.AssetsData;
 
@@ -27,15 +27,15 @@ public class UnlockAllItemsToggleButton : MonoBehaviour
 
 	private void HandleClick()
 	{
-		bool noItemState = !_noItems;
+		bool unlockItems = !_itemsUnlocked;
 
-		if (noItemState) {
+		if (unlockItems) {
 			UnlockItems ();
 		} else {
 			LockItems ();
 		}
 
-		_noItems = noItemState;
+		_itemsUnlocked = unlockItems;
 
 		if (OnUpdatedItems != null) {
 			OnUpdatedItems ();

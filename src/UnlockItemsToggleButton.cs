@@ -10,14 +10,14 @@ public class UnlockItemsToggleButton : MonoBehaviour
 	public CharacterCustomizationItems		_defaultItems;
 	private Button							_button;
 	private Text							_text;
-	private bool							_noItems;
+	private bool							_itemsUnlocked;
 	private const string 					KEY_PREMIUM_UNLOCKED = "premium_unlocked";
 	private AssetsData						_assetsData;
 	public System.Action OnUpdatedItems;
 
 	public void Init(GameData pData)
 	{
-		_noItems = true;
+		_itemsUnlocked = true;
 		_assetsData = pData.AssetsData;
 
 		_button = GetComponent<Button> ();
@@ -28,7 +28,7 @@ public class UnlockItemsToggleButton : MonoBehaviour
 
 	private void UpdateText ()
 	{
-		if (_noItems) {
+		if (_itemsUnlocked) {
 			_text.text = "Remove unlocked items";
 		} else {
 			_text.text = "Unlock random Items";
@@ -37,15 +37,15 @@ public class UnlockItemsToggleButton : MonoBehaviour
 
 	private void HandleClick()
 	{
-		bool noItemState = !_noItems;
+		bool unlockItems = !_itemsUnlocked;
 
-		if (noItemState) {
+		if (unlockItems) {
 			UnlockItems ();
 		} else {
 			LockItems ();
 		}
 
-		_noItems = noItemState;
+		_itemsUnlocked = unlockItems;
 		UpdateText ();
 
 		if (OnUpdatedItems != null) {

@@ -24,12 +24,12 @@ namespace Assets.Content.States.GameState
         private void HandlePremiumClicked()
         {
             _premiumPopupUI.Show();
-            _premiumPopupUI.OnClosed += HandlePpOnClosed;
+            _premiumPopupUI.OnClosed += HandlePremiumPopupClosed;
 
             _lootScene.DisableClick();
         }
 
-        private void HandlePpOnClosed()
+        private void HandlePremiumPopupClosed()
         {
             if (_gameData.ApplicationData.GetPaymentModel() == PaymentModel.Premium || _gameData.ApplicationData.GetPurchasedPackages().Contains(Packages.UnlockSave))
             {
@@ -41,7 +41,7 @@ namespace Assets.Content.States.GameState
 
             _lootScene.EnableClick();
 
-            _premiumPopupUI.OnClosed -= HandlePpOnClosed;
+            _premiumPopupUI.OnClosed -= HandlePremiumPopupClosed;
         }
 
         public override void Activate()
