@@ -18,8 +18,7 @@ public class AllPowerups : ScriptableObject
         {
             if(power.PowerupType == pType)
             {
-                PowerupSettings newPowerup = Instantiate(power);
-                return newPowerup;
+                return Instantiate(power);
             }
         }
         Debug.LogError("Did not find powerup among AllPowerups scriptable object " + pType);

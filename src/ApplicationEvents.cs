@@ -104,8 +104,8 @@ public class ApplicationEvents : MonoBehaviour
         const int steps = 40;
         float currentTimeScale = Time.timeScale;
         float currentTimeStep = 0.0f;
-        float timeStep = pDuration / (float)steps;
-        float scaleStep = (pTimeScale - Time.timeScale) / (float)steps;
+        float timeStep = pDuration / steps;
+        float scaleStep = (pTimeScale - Time.timeScale) / steps;
         while (currentTimeStep < pDuration)
         {
             stepsCount++;

@@ -551,12 +551,8 @@ public class AssetsData
 		PlayerPrefs.DeleteKey(KEY_MOUTH_ID);
 		for (int i = 0; i < 3; i++)
 		{
-			string key_type_ = "loot_type_";
-			string key_id_ = "loot_id_";
-			string key_type = key_type_ + i;
-			string key_id = key_id_ + i;
-			PlayerPrefsElite.DeleteKey(key_type);
-			PlayerPrefsElite.DeleteKey(key_id);
+			PlayerPrefsElite.DeleteKey("loot_type_" + i);
+			PlayerPrefsElite.DeleteKey("loot_id_" + i);
 		}
 		PlayerPrefsElite.DeleteKey(KEY_CURRENT_LOOT_BOXES);
 	}

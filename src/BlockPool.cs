@@ -59,8 +59,7 @@ public class BlockPool : MonoBehaviour
 		}
 		SimpleObjectPool pool = _pools [pLetter];
 		GameObject go = pool.GetObject ();
-		Block block = go.GetComponent<Block> ();
-		return block;
+		return go.GetComponent<Block> ();
 	}
 
 	public void ReturnBlock (Block pBlock) {

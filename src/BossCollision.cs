@@ -53,9 +53,7 @@ public class BossCollision
             _collisionAmount++;
             shortestDist = dist;
 
-            var direction = GetCollisionDirection();
-
-            return direction;
+            return GetCollisionDirection();
         }
 
         return CollisionDirection.None;

@@ -133,8 +133,7 @@ public class BossMovement : MonoBehaviour
        {
 	       Debug.LogError($"No possible strafe positions");
        }
-       int ret = possiblePos.RandomItem();
-       return ret;
+       return possiblePos.RandomItem();
    }
 
    internal void HandleDeath()

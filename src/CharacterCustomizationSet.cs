@@ -19,7 +19,7 @@ public class CharacterCustomizationSet
 
 	public bool Equals(CharacterCustomizationSet pOtherSet)
 	{
-		bool result = HelmetId == pOtherSet.HelmetId 
+		return HelmetId == pOtherSet.HelmetId 
 			&& HelmetColorIndex == pOtherSet.HelmetColorIndex
 			&& HelmetAttachmentId == pOtherSet.HelmetAttachmentId
 			&& HelmetAttachmentColorIndex == pOtherSet.HelmetAttachmentColorIndex
@@ -30,7 +30,6 @@ public class CharacterCustomizationSet
 			&& MouthId == pOtherSet.MouthId
 			&& MouthColorIndex == pOtherSet.MouthColorIndex
 			&& FaceColorIndex == pOtherSet.FaceColorIndex;
-		return result;
 	}
 
 	public void Print()

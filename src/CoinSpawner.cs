@@ -114,8 +114,7 @@ public class CoinSpawner : MonoBehaviour
 
 	public static int GetCoins(int pCoinValue, int pCoins)
 	{
-		int amount = pCoins / pCoinValue;
-		return amount;
+		return pCoins / pCoinValue;
 	}
 
 	private void HandleReachedTarget(AnimatedCoin pCoin)

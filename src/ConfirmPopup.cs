@@ -17,8 +17,8 @@ public class ConfirmPopup : MonoBehaviour
     {
         _menuTweener.TweenIn();
 
-        _okButton.onClick.AddListener(new UnityEngine.Events.UnityAction(HandleOkClicked));
-        _cancelButton.onClick.AddListener(new UnityEngine.Events.UnityAction(HandleCancelClicked));
+        _okButton.onClick.AddListener(HandleOkClicked);
+        _cancelButton.onClick.AddListener(HandleCancelClicked);
     }
 
     private void Hide(bool pConfirm)

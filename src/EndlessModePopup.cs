@@ -23,7 +23,7 @@ public class EndlessModePopup : MonoBehaviour
             _pauseUI.Hide();
         }
 
-        _endlessModeButton.onClick.AddListener(new UnityEngine.Events.UnityAction(HandleEndlessModeButtonClicked));
+        _endlessModeButton.onClick.AddListener(HandleEndlessModeButtonClicked);
 
         _endlessModeTweener.TweenIn(true, null);
         _endlessModeBackgroundTweener.TweenIn(true, null);

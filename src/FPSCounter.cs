@@ -51,8 +51,7 @@ public class FPSCounter : MonoBehaviour
     {
         if (_doCount)
         {
-            int currentFPS = 0;
-            currentFPS = (int)(1 / Time.unscaledDeltaTime);
+            int currentFPS = (int)(1 / Time.unscaledDeltaTime);
             UpdateCumulativeMovingAverageFPS(currentFPS);
         }
     }

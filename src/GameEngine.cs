@@ -159,8 +159,7 @@ public class GameEngine : MonoBehaviour
 
 	private void HandleSelletecBossCollision(CollisionDirection dir)
 	{
-		CollisionType colType = CollisionType.None;
-		colType = (dir == CollisionDirection.Front) ? CollisionType.DeathFront : CollisionType.Side;
+		CollisionType colType = (dir == CollisionDirection.Front) ? CollisionType.DeathFront : CollisionType.Side;
 
 		if (OnBossCollision != null)
 		{

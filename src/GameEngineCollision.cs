@@ -54,8 +54,7 @@ public class GameEngineCollision
 
 		if (blockRowIndex != -1)
 		{
-			Block closestBlock = _builder.BlockBuilder.ActiveRows[blockRowIndex].Blocks[blockIndex];
-			return closestBlock;
+			return _builder.BlockBuilder.ActiveRows[blockRowIndex].Blocks[blockIndex];
 		}
 
 		return null;

@@ -102,16 +102,14 @@ public class GameMessagesUI : CanvasUI {
 
     IEnumerator TutorialCompleteRoutine() {
         
-        string GameMessagesTutorialComplete = I2.Loc.ScriptLocalization.Get("gamemessages.tutorialcomplete");
-        _popupText.text = GameMessagesTutorialComplete;
+        _popupText.text = I2.Loc.ScriptLocalization.Get("gamemessages.tutorialcomplete");
         _popupTweener.TweenIn();
         yield return new WaitForSeconds(_popupDuration);
         _popupTweener.TweenOut();
 
         yield return new WaitForSeconds(_getReadyDelay);
 
-        string GameMessagesPrepare = I2.Loc.ScriptLocalization.Get("gamemessages.prepare");
-        _popupText.text = GameMessagesPrepare;
+        _popupText.text = I2.Loc.ScriptLocalization.Get("gamemessages.prepare");
         _popupTweener.TweenIn();
         yield return new WaitForSeconds(_popupDuration);
         _popupTweener.TweenOut();

@@ -144,16 +144,13 @@ public class GameOverUI : CanvasUI
         _restartLvl1Button.gameObject.SetActive(_currentLevel > 1);
         if(_currentLevel == 0)
         {
-            string key = "gameover.playbutton";
-            string playText = I2.Loc.ScriptLocalization.Get(key);
-            _currentLevelText.text = playText;
+            _currentLevelText.text = I2.Loc.ScriptLocalization.Get("gameover.playbutton");
         }
         else if (_currentLevel >= _levelConfig.Levels.Count)
         {
             _currentLevelText.text = I2.Loc.ScriptLocalization.Get("gameover.playbutton.endlessmode");
         } else {
-            string key = "gameover.levelbutton";
-            string playText = I2.Loc.ScriptLocalization.Get(key);
+            string playText = I2.Loc.ScriptLocalization.Get("gameover.levelbutton");
             _currentLevelText.text = playText + " " + _currentLevel;
         }
     }

@@ -196,15 +196,13 @@ public class GoldbarPanel : MonoBehaviour
         float rectWidth = _goldbarImage.rectTransform.sizeDelta.x;
         float percentageFull = (float)pCurrent/(float)pTotal;
         float increment = rectWidth - rectWidth * percentageFull;
-        Vector2 vector = new Vector2(-increment, _goldbarImage.transform.localPosition.y);
-        return vector;
+        return new Vector2(-increment, _goldbarImage.transform.localPosition.y);
     }
 
     public static int GetWithdrawAmount(int pTotalPrice, int pCurrentBankAmount, int pCurrentLootAmount)
     {
         int tokensLeftToPay = pTotalPrice - pCurrentLootAmount;
-        int withdrawAmount = Mathf.Min(tokensLeftToPay, pCurrentBankAmount);
-        return withdrawAmount;
+        return Mathf.Min(tokensLeftToPay, pCurrentBankAmount);
     }
 
 }

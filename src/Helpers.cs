@@ -47,7 +47,7 @@ public static class Helpers
     internal static GameObject SetItemOnNode(CharacterCustomizationItem pItemPrefab, Transform pParent)
     {
         DestroyCurrentItem(pParent);
-        GameObject item = Object.Instantiate(pItemPrefab.gameObject) as GameObject;
+        GameObject item = Object.Instantiate(pItemPrefab.gameObject);
         item.transform.SetParent(pParent);
         item.transform.localScale = Vector3.one;
         item.transform.localPosition = Vector3.zero;

@@ -41,8 +41,8 @@ public class ItemViewEntry : MonoBehaviour
 
 	private void Awake()
 	{
-		_button.onClick.AddListener(new UnityEngine.Events.UnityAction(HandleClick));
-		_colorWheel.onClick.AddListener(new UnityEngine.Events.UnityAction(HandleColorClick));
+		_button.onClick.AddListener(HandleClick);
+		_colorWheel.onClick.AddListener(HandleColorClick);
 		_defaultModelPosition = _modelParent.localPosition;
 		_defaultModelScale = _modelParent.localScale;
 		_defaultModelRotation = _modelParent.localRotation;

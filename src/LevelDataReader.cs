@@ -151,8 +151,7 @@ public class LevelDataReader {
         foreach (KeyValuePair<int, List<LevelSegmentData>> kvp in _allSegmentsDict) {
             maxLevel = Mathf.Max (maxLevel, kvp.Key);
         }
-        int randomLevel = UnityEngine.Random.Range (minLevel, maxLevel + 1);
-        return randomLevel;
+        return UnityEngine.Random.Range (minLevel, maxLevel + 1);
     }
 
     internal void SetEmptyLevel () {
@@ -190,8 +189,7 @@ public class LevelDataReader {
             }
         }
 
-        List<string> rowData = _rowsQueue.Dequeue ();
-        return rowData;
+        return _rowsQueue.Dequeue ();
     }
 
     private void QueueRandomSegment (int pLevel) {
@@ -233,8 +231,7 @@ public class LevelDataReader {
 
 
     LevelSegmentData GetSegment (TextAsset pSegmentText) {
-        var data = pSegmentText.text;
-        string[] rows = data.Split('\n');
+        string[] rows = pSegmentText.text.Split('\n');
         LevelSegmentData levelData = new LevelSegmentData();
         levelData.Level = _currentLevel;
         levelData.Segment = 0;
@@ -274,9 +271,7 @@ public class LevelDataReader {
         }
 
         int randomUnUsedSegment = unUsedSegments.RandomItem<int>();
-        LevelSegmentData segement = GetSegmentData (pLevel, randomUnUsedSegment);
-
-        return segement;
+        return GetSegmentData (pLevel, randomUnUsedSegment);
     }
     LevelSegmentData GetSegmentData (int pLevel, int pSegmentId) {
         LevelSegmentData segementData = null;

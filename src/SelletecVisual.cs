@@ -156,7 +156,7 @@ public class SelletecVisual : MonoBehaviour
             }
             // Each copy is zeroed in the locator's local space, so it sits exactly on the locator
             // at unit scale and takes the locator's layer.
-            GameObject newAttachment = Instantiate(helmetAttachment.gameObject) as GameObject;
+            GameObject newAttachment = Instantiate(helmetAttachment.gameObject);
             newAttachment.transform.SetParent(attachPoint.transform);
             newAttachment.transform.localPosition = Vector3.zero;
             newAttachment.transform.localRotation = Quaternion.identity;

@@ -42,8 +42,8 @@ public class SetViewEntry : MonoBehaviour
 
     private void Awake()
     {
-        _button.onClick.AddListener(new UnityEngine.Events.UnityAction(HandleClick));
-        _deleteButton.onClick.AddListener(new UnityEngine.Events.UnityAction(HandleDeleteClicked));
+        _button.onClick.AddListener(HandleClick);
+        _deleteButton.onClick.AddListener(HandleDeleteClicked);
 
         SetupVisualPrefab();
 

@@ -208,9 +208,7 @@ public class WallBuilder : MonoBehaviour
             return true;
 
         float distanceZ = Mathf.Abs(_lastWall.transform.localPosition.z);
-        bool shouldCreateNew = (distanceZ >= _wallLength);
-
-        return shouldCreateNew;
+        return distanceZ >= _wallLength;
     }
     #endregion WALLS
 }
