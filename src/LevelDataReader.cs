@@ -115,7 +115,7 @@ public class LevelDataReader {
         _emptyLevelMode = false;
         _usedSegmentsDict.Clear();
 
-        LevelSegmentData emptySegment = GetEmptySegment(2);
+        LevelSegmentData emptySegment = GetEmptySegment(EMTPY_SEGMENT_ROWS);
         QueueSegmentData(emptySegment);
 
         LevelSegmentData gateSegment = GetGateSegment(EMPTY_ROWS_AFTER_GATE);
@@ -138,7 +138,7 @@ public class LevelDataReader {
     internal void SetBossMode ()
     {
         _emptyLevelMode = true;
-        LevelSegmentData emptySegment = GetEmptySegment(2);
+        LevelSegmentData emptySegment = GetEmptySegment(EMTPY_SEGMENT_ROWS);
         QueueSegmentData(emptySegment);
 
         LevelSegmentData gateSegment = GetGateSegment(EMPTY_ROWS_AFTER_GATE);

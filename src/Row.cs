@@ -23,7 +23,7 @@ public class Row : MonoBehaviour, MovableObject
         _blocks = new List<Block>();
         for (int i = 0; i < pRowLetters.Count; i++)
         {
-            if (pRowLetters[i] == "e") continue;
+            if (pRowLetters[i] == LevelDataReader.EMPTY_ROW) continue;
 
             Block block = pPool.GetBlock(pRowLetters[i]);
             block.Setup(pCurrentLevel);
