@@ -22,10 +22,10 @@ public class AssetsData
 	CharacterCustomizationColors _skinAndNoseColors;
 	List<CharacterCustomizationItems> _allItems;
 
-	public AssetsData(CharacterCustomizationItems pAallHelmets, CharacterCustomizationItems pAllHelmetAttachments, CharacterCustomizationItems pAllEyes, 
+	public AssetsData(CharacterCustomizationItems pAllHelmets, CharacterCustomizationItems pAllHelmetAttachments, CharacterCustomizationItems pAllEyes, 
 		CharacterCustomizationItems pAllNoses, CharacterCustomizationItems pAllMouths, CharacterCustomizationColors pItemColors, CharacterCustomizationColors pSkinAndNoseColors)
 	{
-		_allHelmets = pAallHelmets;
+		_allHelmets = pAllHelmets;
 		_allHelmetAttachments = pAllHelmetAttachments;
 		_allEyes = pAllEyes;
 		_allNoses = pAllNoses;

@@ -19,7 +19,7 @@ public class ClearedLevelPanel : MonoBehaviour
 	[SerializeField]
 	private ParticleSystem _stampParticles;
 
-	private Coroutine _animateStampCoroutime;
+	private Coroutine _animateStampCoroutine;
 	private bool _isVisible;
 
 
@@ -35,9 +35,9 @@ public class ClearedLevelPanel : MonoBehaviour
 		_typeWriter.Clear();
 		_stampImage.gameObject.SetActive(false);
 
-		if(_animateStampCoroutime != null)
+		if(_animateStampCoroutine != null)
 		{
-			StopCoroutine(_animateStampCoroutime);
+			StopCoroutine(_animateStampCoroutine);
 		}
 	}
 
@@ -61,7 +61,7 @@ public class ClearedLevelPanel : MonoBehaviour
 	{
 		if(_isVisible)
 		{
-			_animateStampCoroutime = StartCoroutine(AnimateStamp());
+			_animateStampCoroutine = StartCoroutine(AnimateStamp());
 		}
 	}
 

@@ -33,7 +33,7 @@ public class LevelDataReader {
 
     public const string EMPTY_ROW = "e";
 
-    const int EMTPY_SEGMENT_ROWS = 2;
+    const int EMPTY_SEGMENT_ROWS = 2;
 
     public LevelDataReader () {
         _currentLevel = 0;
@@ -48,7 +48,7 @@ public class LevelDataReader {
         _emptyLevelMode = false;
         _currentLevel = pUpcomingLevel;
 
-        var emptySegment = GetEmptySegment(EMTPY_SEGMENT_ROWS);
+        var emptySegment = GetEmptySegment(EMPTY_SEGMENT_ROWS);
         QueueSegmentData(emptySegment);
 
         var gateSegment = GetGateSegment(EMPTY_ROWS_AFTER_GATE);
@@ -115,7 +115,7 @@ public class LevelDataReader {
         _emptyLevelMode = false;
         _usedSegmentsDict.Clear();
 
-        LevelSegmentData emptySegment = GetEmptySegment(EMTPY_SEGMENT_ROWS);
+        LevelSegmentData emptySegment = GetEmptySegment(EMPTY_SEGMENT_ROWS);
         QueueSegmentData(emptySegment);
 
         LevelSegmentData gateSegment = GetGateSegment(EMPTY_ROWS_AFTER_GATE);
@@ -138,7 +138,7 @@ public class LevelDataReader {
     internal void SetBossMode ()
     {
         _emptyLevelMode = true;
-        LevelSegmentData emptySegment = GetEmptySegment(EMTPY_SEGMENT_ROWS);
+        LevelSegmentData emptySegment = GetEmptySegment(EMPTY_SEGMENT_ROWS);
         QueueSegmentData(emptySegment);
 
         LevelSegmentData gateSegment = GetGateSegment(EMPTY_ROWS_AFTER_GATE);
@@ -274,7 +274,7 @@ public class LevelDataReader {
         return GetSegmentData (pLevel, randomUnUsedSegment);
     }
     LevelSegmentData GetSegmentData (int pLevel, int pSegmentId) {
-        LevelSegmentData segementData = null;
+        LevelSegmentData segmentData = null;
         if (!_allSegmentsDict.ContainsKey(pLevel)) {
             Debug.LogError("No segments for level " + pLevel);
         }
@@ -285,12 +285,12 @@ public class LevelDataReader {
 
         foreach (LevelSegmentData levelData in _allSegmentsDict[pLevel]) {
             if (levelData.Segment == pSegmentId) {
-                segementData = levelData;
+                segmentData = levelData;
                 break;
             }
         }
 
-        return segementData;
+        return segmentData;
     }
 
     void ReadAllLevels () {

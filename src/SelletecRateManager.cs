@@ -15,10 +15,10 @@ public class SelletecRateManager
     {
         _analytics = pAnalytics;
         Init();
-        ApplicationEvents.instance.OnPaused += HandlePaus;
+        ApplicationEvents.instance.OnPaused += HandlePaused;
     }
 
-    private void HandlePaus(bool pPaused)
+    private void HandlePaused(bool pPaused)
     {
         if (!pPaused)
         {
