@@ -85,7 +85,6 @@ public class AdsConfig : ScriptableObject
     internal MidavikAd GetNoConnectionAd()
     {
         Transform adInstance = Instantiate(OfflineAdPrefab.transform);
-        MidavikAd ad = adInstance.GetComponent<MidavikAd>();
-        return ad;
+        return adInstance.GetComponent<MidavikAd>();
     }
 }

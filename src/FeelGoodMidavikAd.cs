@@ -13,7 +13,6 @@ public class FeelGoodMidavikAd : MidavikAd
     {
         // Integer Random.Range excludes the maximum, so indices run from 1 to 30.
         var messageIndex = Random.Range(1, messageVariants+1);
-        var localizedText = I2.Loc.ScriptLocalization.Get(_localizationPrefix + messageIndex);
-        _text.text = localizedText;
+        _text.text = I2.Loc.ScriptLocalization.Get(_localizationPrefix + messageIndex);
     }
 }

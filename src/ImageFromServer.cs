@@ -8,12 +8,12 @@ public class ImageFromServer : MonoBehaviour
     private void Start()
     {
         OnRemoteSettingsUpdated();
-        RemoteSettings.Updated += new RemoteSettings.UpdatedEventHandler(OnRemoteSettingsUpdated);
+        RemoteSettings.Updated += OnRemoteSettingsUpdated;
     }
 
     private void OnDestroy()
     {
-        RemoteSettings.Updated -= new RemoteSettings.UpdatedEventHandler(OnRemoteSettingsUpdated);
+        RemoteSettings.Updated -= OnRemoteSettingsUpdated;
     }
 
     private void OnRemoteSettingsUpdated()
