@@ -557,19 +557,19 @@ public class AssetsData
 		PlayerPrefsElite.DeleteKey(KEY_CURRENT_LOOT_BOXES);
 	}
 
-	private CharacterCustomizationItem _highligtedItem;
+	private CharacterCustomizationItem _highlightedItem;
 	internal void ClearHighlightedItem()
 	{
-		_highligtedItem = null;
+		_highlightedItem = null;
 	}
 	internal CharacterCustomizationItem GetHighlightedItem()
 	{
-		return _highligtedItem;
+		return _highlightedItem;
 	}
 
 	internal void SetHighlightedItem(CharacterCustomizationItem pItem)
 	{
-		_highligtedItem = pItem;
+		_highlightedItem = pItem;
 	}
 
 	internal void UnlockItemsCheat()

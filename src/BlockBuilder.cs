@@ -124,7 +124,7 @@ public class BlockBuilder : MonoBehaviour {
         }
     }
 
-    void HandleBossInit(BossConfig pBossLevel) {
+    void HandleBossInit(BossConfig pBossConfig) {
         _awaitingStart = false;
         _levelDataReader.SetBossMode();
         _levelNumber = -2;

@@ -21,7 +21,7 @@ public class ColorPickerView : MonoBehaviour
 
     private List<ColorViewEntry> _visibleEntries;
     private GameData _gameData;
-    private int _selectedEntry;
+    private int _selectedIndex;
 
     private void Awake()
     {
@@ -46,7 +46,7 @@ public class ColorPickerView : MonoBehaviour
             entry.SetSelected(newActiveColor == itemCounter);
             itemCounter++;
         }
-        _selectedEntry = newActiveColor;
+        _selectedIndex = newActiveColor;
     }
 
     private void HandleBackClicked()
@@ -77,7 +77,7 @@ public class ColorPickerView : MonoBehaviour
             newEntry.SetSelected(isSelected);
             if (isSelected)
             {
-                _selectedEntry = i;
+                _selectedIndex = i;
             }
 
             newEntry.OnColorClicked += HandleColorClicked;
@@ -88,13 +88,13 @@ public class ColorPickerView : MonoBehaviour
 
     private void HandleColorClicked(ColorViewEntry pColorEntry)
     {
-        if (pColorEntry.ColorIndex == _selectedEntry)
+        if (pColorEntry.ColorIndex == _selectedIndex)
         {
             return;
         }
 
-        _visibleEntries[_selectedEntry].SetSelected(false);
-        _selectedEntry = pColorEntry.ColorIndex;
+        _visibleEntries[_selectedIndex].SetSelected(false);
+        _selectedIndex = pColorEntry.ColorIndex;
         pColorEntry.SetSelected(true);
 
         _gameData.SetData.SetColorIndexOnType(pColorEntry.ColorIndex, _customizationType);
@@ -124,6 +124,6 @@ public class ColorPickerView : MonoBehaviour
             _visibleEntries.Clear();
         }
 
-        _selectedEntry = -1;
+        _selectedIndex = -1;
     }
 }

@@ -210,11 +210,11 @@ public class GameEngine : MonoBehaviour
 		{
 			if (_bossCollision != null)
 			{
-				Block hitBoss = _bossCollision.CheckForBlockBossCollision();
-				if (hitBoss != null)
+				Block blockHitByBoss = _bossCollision.CheckForBlockBossCollision();
+				if (blockHitByBoss != null)
 				{
 					//Boss was hit
-					hitBoss.HandleCollisionType(CollisionType.PassThrough);
+					blockHitByBoss.HandleCollisionType(CollisionType.PassThrough);
 				}
 				CollisionDirection hitSelletec = _bossCollision.CheckForSelletecBossCollision();
 				if (hitSelletec != CollisionDirection.None)

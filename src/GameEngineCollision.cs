@@ -62,9 +62,9 @@ public class GameEngineCollision
 
 	private bool CheckDistance(Row pRow)
 	{
-		float pz = _selletecMain.transform.position.z;
-		float rz = pRow.transform.position.z;
-		if (Mathf.Abs(pz - rz) > 5.0f)
+		float selletecZ = _selletecMain.transform.position.z;
+		float rowZ = pRow.transform.position.z;
+		if (Mathf.Abs(selletecZ - rowZ) > 5.0f)
 		{
 			return false;
 		}

@@ -81,7 +81,7 @@ public class GoldbarLootConfig : ScriptableObject
 
     private CharacterCustomizationItem GetPremiumMaybe(int pGoldLevel, List<CharacterCustomizationItem> pOwnedItems)
     {
-        CharacterCustomizationItem ccItem = null;
+        CharacterCustomizationItem premiumItem = null;
         bool hasItems = GetAllNotOwnedItemsUpUntilLevel(pGoldLevel, pOwnedItems, true).Count > 0;
         if (hasItems)
         {
@@ -97,12 +97,12 @@ public class GoldbarLootConfig : ScriptableObject
                 }
                 else
                 {
-                    ccItem = items[0];
+                    premiumItem = items[0];
                 }
             }
         }
 
-        return ccItem;
+        return premiumItem;
     }
 
     public List<CharacterCustomizationItem> GetRandomItems(int pGoldLevel, List<CharacterCustomizationItem> pOwnedItems, int pAmount = 3)

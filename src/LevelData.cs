@@ -12,9 +12,9 @@ public class LevelData
         StartFromBeginning = false;
     }
 
-	public void SetHasStartedBoss(bool pBool)
+	public void SetHasStartedBoss(bool pHasStartedBoss)
 	{
-        PlayerPrefsElite.SetBoolean(KEY_HAS_STARTED_BOSS, pBool);
+        PlayerPrefsElite.SetBoolean(KEY_HAS_STARTED_BOSS, pHasStartedBoss);
 	}
 
 	public bool HasStartedBoss()

@@ -50,9 +50,9 @@ public class PremiumToggleButton : MonoBehaviour
 
 	}
 
-	public void UnlockPremium(bool pVal)
+	public void UnlockPremium(bool pUnlocked)
 	{
-		PlayerPrefsElite.SetBoolean (KEY_PREMIUM_UNLOCKED, pVal);
+		PlayerPrefsElite.SetBoolean (KEY_PREMIUM_UNLOCKED, pUnlocked);
 	}
 
 	public bool IsPremiumUnlocked()

@@ -9,7 +9,7 @@ public class RestartTester : MonoBehaviour
 	[SerializeField] private int							_userMaxLevel;
 	private GameData										_data;
 	private SelletecIAP								_iap;
-	private PremiumPopUpUI									_pp;
+	private PremiumPopUpUI									_premiumPopup;
 	private SelletecPushNotifications							_push;
 	private SelletecAnalytics							_analytics;
 	private SelletecRateManager							_selletecRateManager;
@@ -22,14 +22,14 @@ public class RestartTester : MonoBehaviour
 		_selletecRateManager = new SelletecRateManager(_analytics);
 		_restartManager.Init (_data, _push, _selletecRateManager, _analytics);
 		_iap = new SelletecIAP(_data);
-		_pp = FindObjectOfType<PremiumPopUpUI> ();
+		_premiumPopup = FindObjectOfType<PremiumPopUpUI> ();
 
-		if (_pp == null) {
+		if (_premiumPopup == null) {
 			Debug.LogWarning ("No premium popup scene active. Drag it into this scene. And Free insale UI");
 			return;
 		}
 
-		_pp.Init (_iap);
+		_premiumPopup.Init (_iap);
 	}
 
 	// Update is called once per frame
