@@ -126,8 +126,7 @@ public class GoldbarPanel : MonoBehaviour
     private void SetNoLootView()
     {
         _noLootContainer.SetActive(true);
-        string noLootText = I2.Loc.ScriptLocalization.Get("gameover.noloot");
-        _noLootTypeWriter.TypeText(noLootText);
+        _noLootTypeWriter.TypeText(I2.Loc.ScriptLocalization.Get("gameover.noloot"));
         _menuTweener.TweenIn();
     }
 
